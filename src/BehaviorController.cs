@@ -9,6 +9,7 @@ public class BehaviorController : SingletonBehavior<BehaviorController>, Behavio
 
     EnemyBase[] enemies;
     Learner learner;
+    float nextTimeout = timeoutInterval;
 
 
     public void RegisterEnemy(EnemyBase enemy, EnemyState state) {
@@ -36,7 +37,7 @@ public class BehaviorController : SingletonBehavior<BehaviorController>, Behavio
             learnerType = System.Type.GetType(BehaviorAttributes.nextBehavior);
         }
         // The learner type must have a constructor that takes this controller.
-        learner = (Learner)System.Activator.CreateInstance(learnerType, this);
+        learner = (Learner)System.Activator.CreateInstance(learnerType, new object[] { this });
         Debug.Log("This game uses " + learner.GetType());
     }
 
@@ -45,7 +46,11 @@ public class BehaviorController : SingletonBehavior<BehaviorController>, Behavio
 	}
 
     void Update() {
-       
+        // Every timeoutInterval seconds the learner may pick new sets.
+        if (Time.timeSinceLevelLoad >= nextTimeout) {
+            nextTimeout += timeoutInterval;
+            learner.Timeout();
+        }
     }
 
     public void EndGame() {

@@ -55,7 +55,7 @@ public class CameraFollow : MonoBehaviour
     }
     
     // Set the target for the camera to follow.
-    public void SetTarget(Transform t, bool snap)
+    public void SetTarget(Transform t, bool snap = false)
     {
         target = t;
         

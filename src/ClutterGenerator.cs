@@ -388,11 +388,9 @@ public class ClutterGenerator : MonoBehaviour {
 	protected bool SpawnCheck(int x, int z, float spawnDistance) {
 		// A value of 0 or below turns off the spawn-distance check. The default is -1.
 		if (spawnDistance <= 0.0f) { return true; }
-		Coordinate coord = SingletonBehavior<Map>.Instance.MapOffset;
-		// Map coordinates include the border offset, so it is subtracted before comparing against
-		// the spawn points.
-		if (SingletonBehavior<Map>.Instance.PlayerSpawn.Distance(x-coord.x, z-coord.z) < spawnDistance ||
-		    SingletonBehavior<Map>.Instance.EnemySpawn.Distance(x-coord.x, z-coord.z) < spawnDistance) {
+		// Spawn points are stored in map coordinates, border offset included, like x and z.
+		if (SingletonBehavior<Map>.Instance.PlayerSpawn.Distance(x, z) < spawnDistance ||
+		    SingletonBehavior<Map>.Instance.EnemySpawn.Distance(x, z) < spawnDistance) {
 			return false;
 		}
 

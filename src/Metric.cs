@@ -42,11 +42,9 @@ public class Metric
 		get { return this.current; }
 		set
 		{
-			// This checks the old value, not the incoming one, so an out-of-range value is stored
-			// and only the next assignment throws.
-			if(current < min || current > max)
+			if(value < min || value > max)
 			{
-				throw new UnityException("Out of range: " + min + " -> " + current + " <- " + max);
+				throw new UnityException("Out of range: " + min + " -> " + value + " <- " + max);
 			}
 			current = value;
 		}

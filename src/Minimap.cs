@@ -449,7 +449,7 @@ public class Minimap : MonoBehaviour
                                 rotation = 3;
                             }
                         }
-                        else if (mapWalls[x, z] == CellType.FLOOR)
+                        else if (mapWalls[x, z] == CellType.Empty)
                         {
                             tint = floorTint;
                             // Clutter replaces the floor only when ShowOnMap is set. The generic
