@@ -1,0 +1,6 @@
+public enum AbilityList
+{
+    Decoy,
+    EMP,
+    Invis
+}

@@ -1,0 +1,6 @@
+public enum AttributeType
+{
+    Exploration,
+    Objectiveness,
+    Aggressiveness
+}

@@ -1,0 +1,8 @@
+public enum CellType
+{
+    Empty,
+    Wall,
+    OuterWall,
+    OutOfBounds,
+    Unset
+}

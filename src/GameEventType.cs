@@ -1,0 +1,6 @@
+public enum GameEventType
+{
+    PostUpdate,
+    Death,
+    Movement
+}

@@ -1,0 +1,12 @@
+public enum MetricType
+{
+    Map,
+    PlayerHealth,
+    EnemyHealth,
+    MapExplored,
+    ObjectivesKnown,
+    PlayerLocation,
+    EnemyObjectives,
+    PlayerObjectives,
+    TimeRemaining
+}

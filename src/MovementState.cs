@@ -1,0 +1,7 @@
+public enum MovementState
+{
+    Resting,
+    Walking,
+    Running,
+    Crawling
+}

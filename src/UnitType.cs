@@ -1,0 +1,8 @@
+public enum UnitType
+{
+    Player,
+    Enemy,
+    Neutral,
+    Environment,
+    Unknown
+}

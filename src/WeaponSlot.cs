@@ -1,0 +1,5 @@
+public enum WeaponSlot
+{
+    Primary,
+    Secondary
+}
