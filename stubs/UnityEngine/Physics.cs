@@ -1,0 +1,472 @@
+// A plain stand-in for the Unity engine, written for this game; not Unity's code.
+// Physics: rigidbodies, sphere and box colliders, trigger and collision messages, ray casts, layers,
+// and the navigation agent that walks straight to its destination.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public struct LayerMask
+    {
+        static readonly string[] names = new string[32];
+
+        static LayerMask()
+        {
+            names[0] = "Default";
+            names[1] = "TransparentFX";
+            names[2] = "Ignore Raycast";
+            names[4] = "Water";
+            names[5] = "UI";
+        }
+
+        int mask;
+        public int value { get { return mask; } set { mask = value; } }
+        public static implicit operator int(LayerMask m) => m.mask;
+        public static implicit operator LayerMask(int i) => new LayerMask { mask = i };
+
+        public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
+
+        public static int GetMask(params string[] layerNames)
+        {
+            int m = 0;
+            foreach (string n in layerNames)
+            {
+                int layer = NameToLayer(n);
+                if (layer >= 0) m |= 1 << layer;
+            }
+            return m;
+        }
+
+        /// <summary>Host-facing (not Unity API): names the first free user layer (8 up) and returns its
+        /// index; a name already known returns its index.</summary>
+        public static int AddLayer(string name)
+        {
+            int layer = NameToLayer(name);
+            if (layer >= 0) return layer;
+            layer = Array.IndexOf(names, null, 8);
+            names[layer] = name;
+            return layer;
+        }
+    }
+
+    public sealed class Rigidbody : Component
+    {
+        Vector3 force;
+        public Vector3 velocity;
+        public float mass = 1f;
+        public float drag;
+        public bool isKinematic;
+
+        /// <summary>Adds a force (mass times acceleration) for the next physics step.</summary>
+        public void AddForce(Vector3 f) { force += f; }
+
+        internal void Integrate(float dt)
+        {
+            if (!isKinematic)
+            {
+                velocity += force / mass * dt;
+                velocity *= Mathf.Clamp01(1f - drag * dt);
+                transform.position += velocity * dt;
+            }
+            force = Vector3.zero;
+        }
+    }
+
+    /// <summary>A collider's shape in world space, for one physics step or query.</summary>
+    struct Shape
+    {
+        public bool sphere;
+        public Vector3 center, half;
+        public float radius;
+        public Quaternion rot;
+        public Vector3 min, max;
+    }
+
+    public abstract class Collider : Component
+    {
+        public bool enabled = true;
+        public bool isTrigger;
+        internal Shape shape;
+        internal Rigidbody body;
+
+        public Rigidbody attachedRigidbody => go.GetComponentInParent<Rigidbody>();
+        internal abstract Shape World();
+        internal bool Active => Engine.Live(this) && enabled && go.activeInHierarchy;
+    }
+
+    public sealed class SphereCollider : Collider
+    {
+        public Vector3 center;
+        public float radius = 0.5f;
+
+        internal override Shape World()
+        {
+            Vector3 s = transform.lossyScale;
+            float r = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
+            Vector3 c = transform.TransformPoint(center), e = new Vector3(r, r, r);
+            return new Shape { sphere = true, center = c, radius = r, rot = Quaternion.identity, min = c - e, max = c + e };
+        }
+    }
+
+    public sealed class BoxCollider : Collider
+    {
+        public Vector3 center;
+        public Vector3 size = Vector3.one;
+
+        internal override Shape World()
+        {
+            Vector3 s = transform.lossyScale;
+            Vector3 h = new Vector3(Math.Abs(s.x * size.x), Math.Abs(s.y * size.y), Math.Abs(s.z * size.z)) * 0.5f;
+            Quaternion q = transform.rotation;
+            Vector3 c = transform.TransformPoint(center), e = Vector3.zero;
+            for (int i = 0; i < 3; i++)
+            {
+                Vector3 axis = q * new Vector3(i == 0 ? h.x : 0, i == 1 ? h.y : 0, i == 2 ? h.z : 0);
+                e += new Vector3(Math.Abs(axis.x), Math.Abs(axis.y), Math.Abs(axis.z));
+            }
+            return new Shape { center = c, half = h, rot = q, min = c - e, max = c + e };
+        }
+    }
+
+    public class Collision
+    {
+        public readonly Collider collider;
+        public readonly Rigidbody rigidbody;
+        public readonly Vector3 relativeVelocity;
+
+        internal Collision(Collider other, Vector3 relativeVelocity)
+        {
+            collider = other;
+            rigidbody = other.body;
+            this.relativeVelocity = relativeVelocity;
+        }
+
+        public GameObject gameObject => collider.gameObject;
+        public Transform transform => collider.transform;
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point, normal;
+        public float distance;
+        public Collider collider;
+        public Transform transform => collider == null ? null : collider.transform;
+        public Rigidbody rigidbody => collider == null ? null : collider.attachedRigidbody;
+    }
+
+    public static class Physics
+    {
+        public const int IgnoreRaycastLayer = 4;
+        public const int DefaultRaycastLayers = -5;
+        public const int AllLayers = -1;
+
+        /// <summary>Pairs touching after the last step; true for trigger contacts.</summary>
+        static Dictionary<(Collider, Collider), bool> contacts = new Dictionary<(Collider, Collider), bool>();
+
+        internal static void Clear() => contacts.Clear();
+
+        /// <summary>Moves the rigidbodies, then sends enter/stay/exit messages for pairs that touch, when
+        /// one side has a rigidbody (a non-kinematic one for collisions), as Unity does.</summary>
+        internal static void Step(float dt)
+        {
+            foreach (Rigidbody rb in Engine.bodies.ToArray())
+            {
+                if (Engine.Live(rb) && rb.gameObject.activeInHierarchy) rb.Integrate(dt);
+            }
+            List<Collider> live = new List<Collider>();
+            foreach (Collider c in Engine.colliders)
+            {
+                if (!c.Active) continue;
+                c.shape = c.World();
+                c.body = c.attachedRigidbody;
+                live.Add(c);
+            }
+            Dictionary<(Collider, Collider), bool> now = new Dictionary<(Collider, Collider), bool>();
+            for (int i = 0; i < live.Count; i++)
+            {
+                Collider a = live[i];
+                if (a.body == null) continue;
+                for (int j = 0; j < live.Count; j++)
+                {
+                    Collider b = live[j];
+                    if (j == i || (b.body != null && j < i) || a.body == b.body) continue;
+                    bool trigger = a.isTrigger || b.isTrigger;
+                    if (!trigger && a.body.isKinematic && (b.body == null || b.body.isKinematic)) continue;
+                    if (Overlap(a.shape, b.shape)) now[a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a)] = trigger;
+                }
+            }
+            foreach (KeyValuePair<(Collider, Collider), bool> pair in now)
+            {
+                Collider a = pair.Key.Item1, b = pair.Key.Item2;
+                bool was = contacts.ContainsKey(pair.Key);
+                if (pair.Value)
+                {
+                    string message = was ? "OnTriggerStay" : "OnTriggerEnter";
+                    Deliver(a, message, b);
+                    Deliver(b, message, a);
+                }
+                else if (!was)
+                {
+                    Vector3 va = a.body == null ? Vector3.zero : a.body.velocity, vb = b.body == null ? Vector3.zero : b.body.velocity;
+                    Deliver(a, "OnCollisionEnter", new Collision(b, va - vb));
+                    Deliver(b, "OnCollisionEnter", new Collision(a, vb - va));
+                }
+            }
+            foreach (KeyValuePair<(Collider, Collider), bool> pair in contacts)
+            {
+                Collider a = pair.Key.Item1, b = pair.Key.Item2;
+                if (!pair.Value || now.ContainsKey(pair.Key) || !a.Active || !b.Active) continue;
+                Deliver(a, "OnTriggerExit", b);
+                Deliver(b, "OnTriggerExit", a);
+            }
+            contacts = now;
+        }
+
+        /// <summary>To the scripts on the collider's object and on its rigidbody's object.</summary>
+        static void Deliver(Collider self, string message, object arg)
+        {
+            GameObject owner = self.gameObject, bodyOwner = self.body == null ? owner : self.body.gameObject;
+            foreach (GameObject g in owner == bodyOwner ? new[] { owner } : new[] { owner, bodyOwner })
+            {
+                if (!g.activeInHierarchy) continue;
+                foreach (MonoBehaviour mb in g.GetComponents<MonoBehaviour>()) Engine.Send(mb, message, arg);
+            }
+        }
+
+        static bool Overlap(Shape a, Shape b)
+        {
+            if (a.max.x < b.min.x || b.max.x < a.min.x || a.max.y < b.min.y || b.max.y < a.min.y ||
+                a.max.z < b.min.z || b.max.z < a.min.z) return false;
+            if (a.sphere && b.sphere) return (a.center - b.center).sqrMagnitude <= (a.radius + b.radius) * (a.radius + b.radius);
+            if (a.sphere) return SphereBox(a, b);
+            if (b.sphere) return SphereBox(b, a);
+            return BoxBox(a, b);
+        }
+
+        static bool SphereBox(Shape s, Shape box)
+        {
+            Vector3 p = Quaternion.Inverse(box.rot) * (s.center - box.center);
+            Vector3 closest = new Vector3(Mathf.Clamp(p.x, -box.half.x, box.half.x),
+                Mathf.Clamp(p.y, -box.half.y, box.half.y), Mathf.Clamp(p.z, -box.half.z, box.half.z));
+            return (p - closest).sqrMagnitude <= s.radius * s.radius;
+        }
+
+        /// <summary>Separating axis test of two oriented boxes.</summary>
+        static bool BoxBox(Shape a, Shape b)
+        {
+            Vector3[] ua = { a.rot * Vector3.right, a.rot * Vector3.up, a.rot * Vector3.forward };
+            Vector3[] ub = { b.rot * Vector3.right, b.rot * Vector3.up, b.rot * Vector3.forward };
+            List<Vector3> axes = new List<Vector3>(ua);
+            axes.AddRange(ub);
+            foreach (Vector3 x in ua)
+            {
+                foreach (Vector3 y in ub) axes.Add(Vector3.Cross(x, y));
+            }
+            Vector3 d = b.center - a.center;
+            foreach (Vector3 axis in axes)
+            {
+                if (axis.sqrMagnitude < 1e-8f) continue;
+                float ra = 0, rb = 0;
+                for (int i = 0; i < 3; i++)
+                {
+                    ra += Math.Abs(Vector3.Dot(ua[i], axis)) * a.half[i];
+                    rb += Math.Abs(Vector3.Dot(ub[i], axis)) * b.half[i];
+                }
+                if (Math.Abs(Vector3.Dot(d, axis)) > ra + rb) return false;
+            }
+            return true;
+        }
+
+        /// <summary>Where a ray from outside the shape enters it; a ray starting inside hits nothing.</summary>
+        static bool Cast(Shape s, Vector3 origin, Vector3 dir, out float distance, out Vector3 normal)
+        {
+            distance = 0;
+            normal = Vector3.zero;
+            if (s.sphere)
+            {
+                Vector3 oc = origin - s.center;
+                float c = oc.sqrMagnitude - s.radius * s.radius;
+                if (c <= 0) return false;
+                float b = Vector3.Dot(oc, dir), disc = b * b - c;
+                if (disc < 0) return false;
+                distance = -b - (float)Math.Sqrt(disc);
+                if (distance < 0) return false;
+                normal = (origin + dir * distance - s.center).normalized;
+                return true;
+            }
+            Quaternion inv = Quaternion.Inverse(s.rot);
+            Vector3 o = inv * (origin - s.center), d = inv * dir;
+            float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
+            int axis = -1;
+            for (int i = 0; i < 3; i++)
+            {
+                if (Math.Abs(d[i]) < 1e-9f)
+                {
+                    if (Math.Abs(o[i]) > s.half[i]) return false;
+                    continue;
+                }
+                float t1 = (-s.half[i] - o[i]) / d[i], t2 = (s.half[i] - o[i]) / d[i];
+                if (t1 > t2) { float t = t1; t1 = t2; t2 = t; }
+                if (t1 > tmin) { tmin = t1; axis = i; }
+                tmax = Math.Min(tmax, t2);
+                if (tmin > tmax) return false;
+            }
+            if (axis < 0 || tmin < 0) return false;
+            Vector3 n = Vector3.zero;
+            n[axis] = d[axis] > 0 ? -1f : 1f;
+            distance = tmin;
+            normal = s.rot * n;
+            return true;
+        }
+
+        static List<RaycastHit> Hits(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
+        {
+            List<RaycastHit> hits = new List<RaycastHit>();
+            Vector3 dir = direction.normalized;
+            if (dir == Vector3.zero) return hits;
+            foreach (Collider c in Engine.colliders)
+            {
+                if (!c.Active || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                float dist;
+                Vector3 normal;
+                if (Cast(c.World(), origin, dir, out dist, out normal) && dist <= maxDistance)
+                {
+                    hits.Add(new RaycastHit { point = origin + dir * dist, normal = normal, distance = dist, collider = c });
+                }
+            }
+            return hits;
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo,
+            float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            hitInfo = default(RaycastHit);
+            bool any = false;
+            foreach (RaycastHit h in Hits(origin, direction, maxDistance, layerMask))
+            {
+                if (any && h.distance >= hitInfo.distance) continue;
+                hitInfo = h;
+                any = true;
+            }
+            return any;
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity,
+            int layerMask = DefaultRaycastLayers) => Hits(origin, direction, maxDistance, layerMask).Count > 0;
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity,
+            int layerMask = DefaultRaycastLayers) => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
+
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity,
+            int layerMask = DefaultRaycastLayers) => Hits(origin, direction, maxDistance, layerMask).ToArray();
+
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity,
+            int layerMask = DefaultRaycastLayers) => RaycastAll(ray.origin, ray.direction, maxDistance, layerMask);
+
+        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers) =>
+            Raycast(start, end - start, (end - start).magnitude, layerMask);
+
+        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers) =>
+            Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask);
+
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
+        {
+            Vector3 e = new Vector3(radius, radius, radius);
+            Shape probe = new Shape { sphere = true, center = position, radius = radius, rot = Quaternion.identity, min = position - e, max = position + e };
+            List<Collider> found = new List<Collider>();
+            foreach (Collider c in Engine.colliders)
+            {
+                if (c.Active && (layerMask & (1 << c.gameObject.layer)) != 0 && Overlap(probe, c.World())) found.Add(c);
+            }
+            return found.ToArray();
+        }
+    }
+
+    public static class NavMesh
+    {
+        public static float avoidancePredictionTime = 2f;
+    }
+
+    public class NavMeshObstacle : Behaviour
+    {
+        public bool carving;
+    }
+
+    /// <summary>Walks in a straight line, level with its start, to the destination at its speed,
+    /// stopping stoppingDistance short (within a millimetre counts as there); it turns to face its way
+    /// when updateRotation is set.</summary>
+    public class NavMeshAgent : Behaviour
+    {
+        const float arrived = 1e-3f;
+        Vector3 target;
+        bool stopped;
+
+        public float speed = 3.5f;
+        public float angularSpeed = 120f;
+        public float stoppingDistance;
+        public bool updateRotation = true;
+
+        public bool hasPath { get; private set; }
+        public bool pathPending => false;
+        public Vector3 velocity { get; private set; }
+        public Vector3 destination { get { return target; } set { SetDestination(value); } }
+
+        public float remainingDistance
+        {
+            get
+            {
+                float d = Flat(target - transform.position).magnitude;
+                return !hasPath ? 0f : d - stoppingDistance < arrived ? Math.Min(d, stoppingDistance) : d;
+            }
+        }
+
+        static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0f, v.z);
+
+        public bool SetDestination(Vector3 target)
+        {
+            this.target = target;
+            hasPath = true;
+            return true;
+        }
+
+        public void Stop()
+        {
+            stopped = true;
+            velocity = Vector3.zero;
+        }
+
+        public void Resume() { stopped = false; }
+
+        public void ResetPath()
+        {
+            hasPath = false;
+            velocity = Vector3.zero;
+        }
+
+        internal static void MoveAll(float dt)
+        {
+            foreach (NavMeshAgent a in Engine.agents.ToArray())
+            {
+                if (Engine.Live(a) && a.enabled && a.gameObject.activeInHierarchy) a.Move(dt);
+            }
+        }
+
+        void Move(float dt)
+        {
+            Vector3 pos = transform.position, to = Flat(target - pos);
+            float dist = to.magnitude, step = Math.Min(speed * dt, dist - stoppingDistance);
+            if (!hasPath || stopped || step < arrived)
+            {
+                velocity = Vector3.zero;
+                return;
+            }
+            Vector3 dir = to / dist;
+            transform.position = pos + dir * step;
+            velocity = dir * (step / dt);
+            if (updateRotation)
+            {
+                transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(dir), angularSpeed * dt);
+            }
+        }
+    }
+}
