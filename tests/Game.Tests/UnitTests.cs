@@ -1,0 +1,144 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class UnitTests
+{
+    /// <summary>Enemy 0 held still where the player faces; the mouse above the centre makes the
+    /// player face +z.</summary>
+    static EnemyBase EnemyAhead(PlayerBase player, float distance)
+    {
+        Play.Do("mouse 960 700", "frames 20");
+        EnemyBase enemy = Play.Enemy(0);
+        enemy.enabled = false;
+        enemy.GetComponent<NavMeshAgent>().enabled = false;
+        enemy.transform.position = player.transform.position + player.transform.forward * distance;
+        return enemy;
+    }
+
+    [Fact]
+    public void ThePlayerMovesWithTheAxesAndRunsOrCrawlsWithTheButtons()
+    {
+        PlayerBase player = Play.Game(5, null, Play.NoEnemies);
+        Vector3 start = player.transform.position;
+        Play.Do("axis Horizontal 1", "frames 50");
+        Assert.True(player.transform.position.x - start.x > 1);
+        Assert.Equal(MovementState.Walking, player.MoveState);
+
+        Play.Do("hold Crawl", "frames 1");
+        Assert.Equal(MovementState.Crawling, player.MoveState);
+        Play.Do("hold Run", "frames 1");
+        Assert.Equal(MovementState.Running, player.MoveState);
+        Play.Do("axis Horizontal 0", "frames 1");
+        Assert.Equal(MovementState.Resting, player.MoveState);
+    }
+
+    [Fact]
+    public void AShotHitsTheEnemyAheadOnItsShieldFirst()
+    {
+        PlayerBase player = Play.Game(5, null, 0);
+        EnemyBase enemy = EnemyAhead(player, 2.5f);
+        Play.Do("hold Fire1", "frames 1", "release Fire1", "frames 20");
+        Assert.Equal(enemy.health.maxHealth, enemy.health.Health());
+        Assert.True(enemy.health.Shield() < enemy.health.maxShield);
+    }
+
+    [Fact]
+    public void TheRepeaterOverheatsAndTheLauncherRunsOutOfAmmo()
+    {
+        PlayerBase player = Play.Game(5, null, Play.NoEnemies);
+        player.ChangeWeapon(true);
+        Play.Do("hold Fire1", "frames 80");
+        Assert.True(player.weapon.Overheated(WeaponSlot.Primary));
+
+        Play.Do("release Fire1", "hold Fire2", "frames 420");
+        Assert.Equal(0, player.weapon.Ammo(WeaponSlot.Secondary));
+    }
+
+    [Fact]
+    public void ScrollingSwitchesTheWeaponAndTheSelectorFollows()
+    {
+        Play.Game(5, null, Play.NoEnemies);
+        WeaponDisplay display = Object.FindObjectOfType<WeaponDisplay>();
+        Assert.Equal(display.selectedColor, display.weaponImages[0].color);
+
+        Play.Do("axis Mouse ScrollWheel 1", "frames 1", "axis Mouse ScrollWheel 0", "frames 1");
+        Assert.Equal(display.selectedColor, display.weaponImages[1].color);
+        Assert.Equal(display.unselectedColor, display.weaponImages[0].color);
+
+        Play.Do("axis Mouse ScrollWheel -1", "frames 1", "axis Mouse ScrollWheel 0", "frames 1");
+        Assert.Equal(display.selectedColor, display.weaponImages[0].color);
+    }
+
+    [Fact]
+    public void AnAbilityCastsOnReleaseAndWaitsOutItsCooldown()
+    {
+        PlayerBase player = Play.Game(5, null, Play.NoEnemies);
+        Play.Do("mouse 960 700", "hold Ability1", "frames 1");
+        Assert.Null(Object.FindObjectOfType<AbilityDecoyObject>());
+
+        Play.Do("release Ability1", "frames 1");
+        Assert.NotNull(Object.FindObjectOfType<AbilityDecoyObject>());
+        float cooldown = player.ability.Cooldown(0);
+        Assert.True(cooldown > 7);
+        Assert.True(Object.FindObjectOfType<AbilityDisplay>().cooldownImages[0].enabled);
+
+        Play.Do("hold Ability1", "frames 1", "release Ability1", "frames 1");
+        Assert.True(player.ability.Cooldown(0) < cooldown);
+    }
+
+    [Fact]
+    public void AnEmpStunsAnEnemyButNotItsCaster()
+    {
+        PlayerBase player = Play.Game(5, null, 0);
+        EnemyBase enemy = EnemyAhead(player, 2);
+        enemy.enabled = true;
+        Play.Do("hold Ability2", "frames 1", "release Ability2", "frames 30");
+        Assert.True(enemy.Stunned);
+        Assert.False(player.Stunned);
+
+        Vector3 stunned = enemy.transform.position;
+        Play.Do("frames 20");
+        Assert.Equal(stunned, enemy.transform.position);
+    }
+
+    [Fact]
+    public void DamageTakesTheShieldFirstThenKillsAndThePlayerRespawns()
+    {
+        PlayerBase player = Play.Game(5, null, 0);
+        EnemyBase killer = Play.Enemy(0);
+        killer.enabled = false;
+        Vector3 spawn = player.transform.position;
+        HealthDisplay bars = Object.FindObjectOfType<HealthDisplay>();
+
+        player.Damage(30, WeaponType.Ranged, Vector3.forward, killer);
+        Assert.Equal(20, player.health.Shield());
+        Assert.Equal(100, player.health.Health());
+        player.Damage(60, WeaponType.Ranged, Vector3.forward, killer);
+        Assert.Equal(0, player.health.Shield());
+        Assert.Equal(60, player.health.Health());
+        Assert.Equal(0f, bars.healthBars[5].color.a);
+
+        player.Damage(100, WeaponType.Ranged, Vector3.forward, killer);
+        Assert.False(player.Alive);
+        Assert.True(SingletonBehavior<GameController>.Instance.PlayerDead());
+        Play.Do("axis Horizontal 1", "frames 20");
+        Assert.Equal(spawn.x, player.transform.position.x, 3);
+
+        Play.Do("axis Horizontal 0", "frames 240");
+        Assert.True(player.Alive);
+        Assert.False(SingletonBehavior<GameController>.Instance.PlayerDead());
+        Assert.Equal(player.health.maxHealth, player.health.Health());
+        Assert.Equal(spawn, player.transform.position);
+    }
+
+    [Fact]
+    public void ATurretWakesForAUnitInRangeAndShootsIt()
+    {
+        PlayerBase player = Play.Game(5, null, Play.NoEnemies);
+        GameObject prefab = SingletonBehavior<Map>.Instance.clutterGen.groundClutterPrefabs[1];
+        Object.Instantiate(prefab, player.transform.position - Vector3.forward * 2.5f, Quaternion.identity);
+        Play.Do("frames 400");
+        Assert.True(player.health.Shield() < player.health.maxShield);
+    }
+}
