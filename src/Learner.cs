@@ -76,8 +76,9 @@ public abstract class Learner {
     }
 
     /// <summary>
-    /// Static properties cannot be overridden, so a set's own is looked up on its concrete type,
-    /// falling back to BehaviorSet's when the set hides none.
+    /// Static properties cannot be overridden, so a set's own is looked up on its concrete type;
+    /// IsEnabled falls back to BehaviorSet's when the set hides none, and every set has its own
+    /// Attributes.
     /// </summary>
     private static object StaticProperty(System.Type type, string name) {
         BindingFlags flags = BindingFlags.Public | BindingFlags.Static | BindingFlags.DeclaredOnly;

@@ -1,0 +1,262 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Runs one behaviour alone. The learners scan only the game's assembly, so they never pick it.
+/// </summary>
+class Only<T> : BehaviorSet where T : EnemyBehavior
+{
+    public Only(EnemyState state) : base(state) { }
+
+    // The info ring's colour reads every set's own static Attributes; BehaviorSet has none to fall back on.
+    public static Attributes Attributes { get { return new Attributes(); } }
+
+    protected override System.Type DefaultBehavior()
+    {
+        return typeof(T);
+    }
+
+    public override void Think()
+    {
+        behavior.Think();
+    }
+}
+
+public class EnemyTests
+{
+    // Seed 5: the enemies spawn at (40, 18) in a room whose rows z = 16..20 are open floor from
+    // x = 38 to x = 50; the player spawns 30 units north, beyond sight range (12).
+    static readonly Vector3 Spawn = new Vector3(40, 0, 18);
+    static readonly Vector3 PlayerSpawn = new Vector3(42, 0, 48);
+
+    static readonly Regex Pick = new Regex(@"Enemy (\d+): fitness (\d+), spatial (\d+), urgency (\d+) -> (\w+)");
+
+    static readonly Dictionary<string, Attributes> EnabledSets = new Dictionary<string, Attributes>
+    {
+        { "CaptureAndGuard", CaptureAndGuard.Attributes }, { "CoreAssault", CoreAssault.Attributes },
+        { "CoreExploration", CoreExploration.Attributes }, { "CorePatrol", CorePatrol.Attributes },
+        { "MadChase", MadChase.Attributes }, { "RoamingPatrol", RoamingPatrol.Attributes },
+        { "Scout", Scout.Attributes }, { "SplitPush", SplitPush.Attributes },
+    };
+
+    /// <summary>Enemy 0 alone, halted at the spawn and running only T, with the player placed.</summary>
+    static EnemyBase Run<T>(PlayerBase player, Vector3 playerAt) where T : EnemyBehavior
+    {
+        EnemyBase enemy = Play.Enemy(0);
+        enemy.transform.position = Spawn;
+        enemy.Stop();
+        enemy.ChangeBehaviorSet(new Only<T>(enemy.State));
+        player.transform.position = playerAt;
+        return enemy;
+    }
+
+    static float Distance(Component a, Component b)
+    {
+        return Vector3.Distance(a.transform.position, b.transform.position);
+    }
+
+    static bool Fired(EnemyBase enemy, PlayerBase player)
+    {
+        // Only this enemy is in play, so any bolt about is its own.
+        Projectile bolt = Object.FindObjectOfType<Projectile>();
+        return player.health.Shield() < player.health.maxShield || (bolt != null && bolt.owner == enemy);
+    }
+
+    [Fact]
+    public void RegistrationGivesEveryEnemyASetShownOnItsInfoRing()
+    {
+        Play.Game();
+        HashSet<EnemyBase> shown = new HashSet<EnemyBase>();
+        // Each ring found is then hidden, so the next search finds another.
+        for (InfoRingFollow ring; (ring = Object.FindObjectOfType<InfoRingFollow>()) != null; ring.gameObject.SetActive(false))
+        {
+            Assert.StartsWith(ring.trackedObject.BehaviorSet.GetType().Name + "\n", ring.GetComponentInChildren<Text>().text);
+            shown.Add(ring.trackedObject);
+        }
+        Assert.Equal(3, shown.Count);
+        Assert.All(Utils.Enemies(), e => Assert.Contains(e.GetComponent<EnemyBase>(), shown));
+    }
+
+    [Fact]
+    public void StationaryLearnerGivesARespawnedEnemyANewSetOfTheSameType()
+    {
+        Play.Game(5, LearnerType.StationaryLearner);
+        EnemyBase[] enemies = Utils.Enemies().Select(e => e.GetComponent<EnemyBase>()).ToArray();
+        BehaviorSet[] before = enemies.Select(e => e.BehaviorSet).ToArray();
+        // All three die, so a learner that picked again at random would rarely keep every type.
+        foreach (EnemyBase enemy in enemies)
+        {
+            enemy.Damage(1000, WeaponType.Ranged, Vector3.forward, null);
+        }
+        Play.Do("frames 260");
+        for (int i = 0; i < enemies.Length; i++)
+        {
+            Assert.True(enemies[i].Alive);
+            Assert.NotSame(before[i], enemies[i].BehaviorSet);
+            Assert.Equal(before[i].GetType(), enemies[i].BehaviorSet.GetType());
+        }
+    }
+
+    /// <summary>Checks a logged pick: the map entry for its scores and the nearest enabled set.</summary>
+    static void AssertNearest(Match pick)
+    {
+        int fitness = int.Parse(pick.Groups[2].Value);
+        int spatial = int.Parse(pick.Groups[3].Value);
+        int urgency = int.Parse(pick.Groups[4].Value);
+        Vector3 wanted = SingletonBehavior<ConversionMap>.Instance.Map[fitness, spatial, urgency].GetVector3();
+        Assert.Equal(new Vector3(10 - spatial, urgency, fitness), wanted);
+        // Ties pass: the chosen set's distance only has to equal the least one.
+        float least = EnabledSets.Values.Min(a => Vector3.Distance(wanted, a.GetVector3()));
+        Assert.Equal(least, Vector3.Distance(wanted, EnabledSets[pick.Groups[5].Value].GetVector3()));
+    }
+
+    [Fact]
+    public void DynamicLearnerGivesARespawnedEnemyTheSetNearestItsScores()
+    {
+        PlayerBase player = Play.Game(5, LearnerType.DynamicLearner, 0);
+        EnemyBase enemy = Play.Enemy(0);
+        // A badly hurt player raises the enemy's fitness, so the pick differs from its first set.
+        player.Damage(140, WeaponType.Ranged, Vector3.forward, null);
+        enemy.Damage(1000, WeaponType.Ranged, Vector3.forward, null);
+        Match pick = Pick.Match(Play.Log("frames 260"));
+        Assert.True(pick.Success);
+        Assert.Equal("0", pick.Groups[1].Value);
+        AssertNearest(pick);
+        Assert.Equal(pick.Groups[5].Value, enemy.BehaviorSet.GetType().Name);
+    }
+
+    [Fact]
+    public void DynamicLearnerPicksAgainForEveryEnemyEveryThirtySeconds()
+    {
+        // Frames of 0.02 s: the first picks come in frame 1, the next at 30 s, frame 1500.
+        Play.Game(5, LearnerType.DynamicLearner);
+        Assert.DoesNotMatch(Pick, Play.Log("frames 1489"));
+
+        Match[] picks = Pick.Matches(Play.Log("frames 20")).Cast<Match>().ToArray();
+        Assert.Equal(new[] { "0", "1", "2" }, picks.Select(m => m.Groups[1].Value).OrderBy(id => id));
+        foreach (Match pick in picks)
+        {
+            AssertNearest(pick);
+            Assert.Equal(pick.Groups[5].Value, Play.Enemy(int.Parse(pick.Groups[1].Value)).BehaviorSet.GetType().Name);
+        }
+    }
+
+    [Fact]
+    public void MadChaseChargesASeenPlayerAndSearchesWhereALostOneWas()
+    {
+        PlayerBase player = Play.Game(5, null, 0);
+        EnemyBase enemy = Play.Enemy(0);
+        enemy.transform.position = Spawn;
+        enemy.ChangeBehaviorSet(new MadChase(enemy.State));
+        player.transform.position = Spawn + new Vector3(8, 0, 0);
+        Play.Do("frames 2");
+        Assert.IsType<EBDeathCharge>(enemy.BehaviorSet.behavior);
+
+        player.transform.position = PlayerSpawn;
+        Play.Do("frames 2");
+        Assert.True(enemy.State.HasKnownLocation());
+        Assert.IsType<EBSearchAndDestroy>(enemy.BehaviorSet.behavior);
+    }
+
+    [Fact]
+    public void DeathChargeClosesInAndFires()
+    {
+        PlayerBase player = Play.Game(5, null, 0);
+        EnemyBase enemy = Run<EBDeathCharge>(player, Spawn + 10 * Vector3.right);
+        Play.Do("frames 50");
+        Assert.True(Distance(enemy, player) < 7);
+        Assert.True(Fired(enemy, player));
+    }
+
+    [Fact]
+    public void KiteAndShootFiresFromBetweenFortyAndEightyPercentOfItsRange()
+    {
+        PlayerBase player = Play.Game(5, null, 0);
+        EnemyBase enemy = Run<EBKiteAndShoot>(player, Spawn - 2 * Vector3.right);
+        Play.Do("frames 100");
+        float distance = Distance(enemy, player);
+        Assert.InRange(distance, 0.4f * enemy.attackRange, 0.8f * enemy.attackRange);
+        Assert.True(Fired(enemy, player));
+    }
+
+    [Fact]
+    public void SmartEngageBacksOffBeyondKitingRangeWhenWeak()
+    {
+        PlayerBase player = Play.Game(5, null, 0);
+        EnemyBase enemy = Run<EBSmartEngage>(player, Spawn + 5 * Vector3.right);
+        // No shield and under half health: weak by the default thresholds.
+        enemy.Damage(enemy.health.maxShield + 0.6f * enemy.health.maxHealth, WeaponType.Ranged, Vector3.forward, null);
+        Assert.True(enemy.WeaknessCheck(0, 0.5f));
+        // Five units lies inside the plain kite's band, where it would hold still.
+        Play.Do("frames 100");
+        Assert.True(Distance(enemy, player) > 0.8f * enemy.attackRange);
+    }
+
+    [Fact]
+    public void AvoidPlayerEndsFartherFromThePlayer()
+    {
+        PlayerBase player = Play.Game(5, null, 0);
+        EnemyBase enemy = Run<EBAvoidPlayer>(player, Spawn - 2 * Vector3.right);
+        Play.Do("frames 100");
+        // Away, not through: nearer where it started than the player.
+        Assert.True(Distance(enemy, player) > 8);
+        Assert.True(Distance(enemy, player) > Vector3.Distance(enemy.transform.position, Spawn));
+    }
+
+    [Fact]
+    public void MapExploreRaisesTheExploredCellCount()
+    {
+        PlayerBase player = Play.Game(5, null, 0);
+        Run<EBMapExplore>(player, PlayerSpawn);
+        Play.Do("frames 1");
+        int explored = EnemyState.ExploredCount;
+        Play.Do("frames 100");
+        Assert.True(EnemyState.ExploredCount > explored);
+    }
+
+    [Fact]
+    public void CoreCaptureTakesTheGivenCore()
+    {
+        PlayerBase player = Play.Game(5, null, 0);
+        EnemyBase enemy = Run<EBCoreCapture>(player, PlayerSpawn);
+        GameObject core = SingletonBehavior<Map>.Instance.Objectives
+            .OrderBy(c => Vector3.Distance(c.transform.position, Spawn)).First();
+        ((EBCoreCapture)enemy.BehaviorSet.behavior).SetCore(core);
+        Play.Do("frames 300");
+        Assert.Equal(UnitType.Enemy, core.GetComponent<GameObjective>().Owner);
+    }
+
+    [Fact]
+    public void SearchAndDestroyHeadsForThePlayersLastKnownLocation()
+    {
+        PlayerBase player = Play.Game(5, null, 0);
+        EnemyBase enemy = Run<EBSearchAndDestroy>(player, Spawn + 10 * Vector3.right);
+        Play.Do("frames 1");
+        Vector3 seen = player.transform.position;
+        player.transform.position = PlayerSpawn;
+        Play.Do("frames 60");
+        Assert.Equal(seen, enemy.State.LastPlayerLocation);
+        Assert.True(Vector3.Distance(enemy.transform.position, seen) < 6.5f);
+    }
+
+    [Fact]
+    public void AHitFillsTheStateAndAreaPatrolTurnsTowardTheAttacker()
+    {
+        PlayerBase player = Play.Game(5, null, 0);
+        EnemyBase enemy = Run<EBAreaPatrol>(player, PlayerSpawn);
+        // Facing north; halted, so the way to the attacker stays west.
+        enemy.transform.rotation = Quaternion.LookRotation(Vector3.forward);
+        // A bolt travelling east: the attacker stands to the west.
+        enemy.Damage(5, WeaponType.Ranged, Vector3.right, player);
+        Assert.True(enemy.State.gotHit);
+        Assert.Equal(WeaponType.Ranged, enemy.State.hitWeaponType);
+        Assert.Equal(-Vector3.right, enemy.State.hitDirection);
+
+        Play.Do("frames 25");
+        Assert.True(Vector3.Angle(enemy.transform.forward, -Vector3.right) < 10);
+    }
+}
