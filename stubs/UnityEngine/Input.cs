@@ -63,9 +63,7 @@ namespace UnityEngine
         public static bool GetButton(string buttonName) => buttons.Held(buttonName);
         public static bool GetButtonDown(string buttonName) => buttons.Down(buttonName);
         public static bool GetButtonUp(string buttonName) => buttons.Up(buttonName);
-        public static bool GetKey(string name) => keys.Held(name);
         public static bool GetKeyDown(string name) => keys.Down(name);
-        public static bool GetKeyUp(string name) => keys.Up(name);
         public static bool GetMouseButton(int button) => mouse.Held(button.ToString());
         public static bool GetMouseButtonDown(int button) => mouse.Down(button.ToString());
         public static bool GetMouseButtonUp(int button) => mouse.Up(button.ToString());

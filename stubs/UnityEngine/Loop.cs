@@ -14,7 +14,7 @@ namespace UnityEngine
     /// LoadScene(name) destroys every scene object (OnDestroy runs), resets timeSinceLevelLoad and runs
     /// the builder (at the end of the frame when a script asks during a frame, at once otherwise);
     /// SceneName is the loaded scene; Step() runs one frame of 0.02 s, Run(frames) several;
-    /// QuitRequested is set by Application.Quit; FrameCount counts frames; OpenedUrls lists what
+    /// QuitRequested is set by Application.Quit; OpenedUrls lists what
     /// Application.OpenURL received; Reset() destroys all objects and clears scenes, Input, PlayerPrefs,
     /// Time and the quit flag.
     /// CreatePrefab(name) makes a GameObject outside the running scene: the loop never runs it,
@@ -41,7 +41,6 @@ namespace UnityEngine
 
         public static string SceneName { get; private set; }
         public static bool QuitRequested { get; internal set; }
-        public static int FrameCount => Time.frameCount;
         public static List<string> OpenedUrls { get; } = new List<string>();
 
         public static void RegisterScene(string name, Action build) { scenes[name] = build; }
@@ -381,9 +380,7 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
@@ -391,7 +388,7 @@ namespace UnityEngine
 
     /// <summary>A running coroutine: resumed once a frame after Update (null), after game time passes
     /// (WaitForSeconds), when another finishes (Coroutine) or at once into a nested IEnumerator.</summary>
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         static readonly List<Coroutine> running = new List<Coroutine>();
         readonly MonoBehaviour owner;

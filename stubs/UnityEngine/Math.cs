@@ -72,32 +72,6 @@ namespace UnityEngine
         public static float Angle(Vector3 from, Vector3 to) =>
             (float)Math.Acos(Mathf.Clamp(Dot(from.normalized, to.normalized), -1f, 1f)) * Mathf.Rad2Deg;
 
-        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDelta)
-        {
-            Vector3 d = target - current;
-            float m = d.magnitude;
-            return m <= maxDelta || m == 0f ? target : current + d / m * maxDelta;
-        }
-
-        public static Vector3 RotateTowards(Vector3 current, Vector3 target, float maxRadians, float maxMagnitude)
-        {
-            float cm = current.magnitude, tm = target.magnitude;
-            if (cm < 1e-5f || tm < 1e-5f) return MoveTowards(current, target, maxMagnitude);
-            Vector3 a = current / cm, b = target / tm;
-            float angle = (float)Math.Acos(Mathf.Clamp(Dot(a, b), -1f, 1f));
-            Vector3 dir = b;
-            if (angle > maxRadians)
-            {
-                Vector3 axis = Cross(a, b);
-                if (axis.sqrMagnitude < 1e-12f)
-                {
-                    axis = Cross(a, Math.Abs(a.y) < 0.99f ? up : right);
-                }
-                dir = Quaternion.AngleAxis(maxRadians * Mathf.Rad2Deg, axis) * a;
-            }
-            return dir * Mathf.MoveTowards(cm, tm, maxMagnitude);
-        }
-
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
@@ -345,8 +319,6 @@ namespace UnityEngine
         public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0f, 1f);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-        public static float MoveTowards(float current, float target, float maxDelta) =>
-            Math.Abs(target - current) <= maxDelta ? target : current + Math.Sign(target - current) * maxDelta;
 
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
         public static float Sin(float f) => (float)Math.Sin(f);

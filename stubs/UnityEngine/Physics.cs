@@ -132,13 +132,11 @@ namespace UnityEngine
     {
         public readonly Collider collider;
         public readonly Rigidbody rigidbody;
-        public readonly Vector3 relativeVelocity;
 
-        internal Collision(Collider other, Vector3 relativeVelocity)
+        internal Collision(Collider other)
         {
             collider = other;
             rigidbody = other.body;
-            this.relativeVelocity = relativeVelocity;
         }
 
         public GameObject gameObject => collider.gameObject;
@@ -156,9 +154,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public const int IgnoreRaycastLayer = 4;
         public const int DefaultRaycastLayers = -5;
-        public const int AllLayers = -1;
 
         /// <summary>Pairs touching after the last step; true for trigger contacts.</summary>
         static Dictionary<(Collider, Collider), bool> contacts = new Dictionary<(Collider, Collider), bool>();
@@ -207,9 +203,8 @@ namespace UnityEngine
                 }
                 else if (!was)
                 {
-                    Vector3 va = a.body == null ? Vector3.zero : a.body.velocity, vb = b.body == null ? Vector3.zero : b.body.velocity;
-                    Deliver(a, "OnCollisionEnter", new Collision(b, va - vb));
-                    Deliver(b, "OnCollisionEnter", new Collision(a, vb - va));
+                    Deliver(a, "OnCollisionEnter", new Collision(b));
+                    Deliver(b, "OnCollisionEnter", new Collision(a));
                 }
             }
             foreach (KeyValuePair<(Collider, Collider), bool> pair in contacts)
@@ -362,24 +357,6 @@ namespace UnityEngine
 
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity,
             int layerMask = DefaultRaycastLayers) => RaycastAll(ray.origin, ray.direction, maxDistance, layerMask);
-
-        public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers) =>
-            Raycast(start, end - start, (end - start).magnitude, layerMask);
-
-        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers) =>
-            Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask);
-
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
-        {
-            Vector3 e = new Vector3(radius, radius, radius);
-            Shape probe = new Shape { sphere = true, center = position, radius = radius, rot = Quaternion.identity, min = position - e, max = position + e };
-            List<Collider> found = new List<Collider>();
-            foreach (Collider c in Engine.colliders)
-            {
-                if (c.Active && (layerMask & (1 << c.gameObject.layer)) != 0 && Overlap(probe, c.World())) found.Add(c);
-            }
-            return found.ToArray();
-        }
     }
 
     public static class NavMesh
@@ -436,12 +413,6 @@ namespace UnityEngine
         }
 
         public void Resume() { stopped = false; }
-
-        public void ResetPath()
-        {
-            hasPath = false;
-            velocity = Vector3.zero;
-        }
 
         internal static void MoveAll(float dt)
         {

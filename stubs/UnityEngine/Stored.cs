@@ -15,34 +15,19 @@ namespace UnityEngine
             new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
     }
 
-    /// <summary>Plays from Play until Stop, or to the end of the clip unless it loops; one-shots count
-    /// as playing to their end.</summary>
+    /// <summary>Keeps its clip, loop and volume; playing and stopping would reach a sound device,
+    /// which the stand-in has not.</summary>
     public sealed class AudioSource : Behaviour
     {
-        bool playing;
-        float clipEnd, oneShotEnd;
         public AudioClip clip;
         public bool loop;
         public float volume = 1f;
 
-        public bool isPlaying => (playing && (loop || Time.time < clipEnd)) || Time.time < oneShotEnd;
+        public void Play() { }
 
-        public void Play()
-        {
-            playing = true;
-            clipEnd = Time.time + (clip == null ? 0f : clip.length);
-        }
+        public void Stop() { }
 
-        public void Stop()
-        {
-            playing = false;
-            oneShotEnd = 0f;
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-        {
-            if (clip != null) oneShotEnd = Math.Max(oneShotEnd, Time.time + clip.length);
-        }
+        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
 
         /// <summary>A temporary "One shot audio" object that plays the clip and is destroyed at its end.</summary>
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f)
@@ -57,24 +42,17 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Keeps its duration and loop; it emits no particles, so playing, stopping and clearing
+    /// change nothing.</summary>
     public sealed class ParticleSystem : Component
     {
-        bool playing;
-        float startTime;
         public float duration = 5f;
         public bool loop = true;
 
-        public bool isPlaying => playing && (loop || Time.time - startTime < duration);
+        public void Play() { }
 
-        public void Play()
-        {
-            playing = true;
-            startTime = Time.time;
-        }
+        public void Stop() { }
 
-        public void Stop() { playing = false; }
-
-        /// <summary>Removes the particles emitted so far; the stand-in emits none, so none are kept.</summary>
         public void Clear() { }
     }
 
@@ -88,7 +66,6 @@ namespace UnityEngine
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 
         public void SetBool(string name, bool value) { bools[name] = value; }
-        public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
     }
 
     public sealed class Shader : Object
@@ -123,9 +100,7 @@ namespace UnityEngine
 
         public Color GetColor(string propertyName) { Color c; return colors.TryGetValue(propertyName, out c) ? c : Color.clear; }
         public void SetColor(string propertyName, Color value) { colors[propertyName] = value; }
-        public float GetFloat(string propertyName) { float f; return floats.TryGetValue(propertyName, out f) ? f : 0f; }
         public void SetFloat(string propertyName, float value) { floats[propertyName] = value; }
-        public Vector4 GetVector(string propertyName) { Vector4 v; return vectors.TryGetValue(propertyName, out v) ? v : default(Vector4); }
         public void SetVector(string propertyName, Vector4 value) { vectors[propertyName] = value; }
     }
 
@@ -187,7 +162,6 @@ namespace UnityEngine
 
         public void SetVertexCount(int count) { Array.Resize(ref positions, count); }
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-        public Vector3 GetPosition(int index) => positions[index];
         public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
         public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
     }

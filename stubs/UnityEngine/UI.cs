@@ -35,8 +35,6 @@ namespace UnityEngine
         float alpha = 1f, from, to, duration, elapsed;
         bool unscaled;
 
-        public float GetAlpha() => alpha;
-
         public void SetAlpha(float value)
         {
             alpha = value;
