@@ -2,14 +2,16 @@ using System;
 using System.Globalization;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Host
 {
     /// <summary>
     /// One input command a line: `frames N`, `axis NAME VALUE`, `hold NAME`, `release NAME` (a button
-    /// and a key of that name; mouse0..mouse2 are the mouse buttons), `mouse X Y`, and
-    /// `click Component.Method` (what a UI button does). Blank lines and lines starting with # are
-    /// skipped.
+    /// and a key of that name; mouse0..mouse2 are the mouse buttons), `mouse X Y`,
+    /// `click Component.Method` (what a UI button does), and `set NAME VALUE` (the player changes the
+    /// Toggle, 0 or 1, or the Dropdown, an option index, on the scene object NAME). Blank lines and
+    /// lines starting with # are skipped.
     /// </summary>
     public static class Commands
     {
@@ -52,6 +54,12 @@ namespace Host
                     break;
                 case "click":
                     ok = Click(argument);
+                    break;
+                case "set":
+                    int split = argument.LastIndexOf(' ');
+                    int number = 0;
+                    ok = split > 0 && int.TryParse(argument.Substring(split + 1), out number);
+                    if (ok) Set(argument.Substring(0, split).Trim(), number);
                     break;
                 default:
                     ok = false;
@@ -118,6 +126,30 @@ namespace Host
                 Debug.LogException(e.InnerException);
             }
             return true;
+        }
+
+        /// <summary>
+        /// Changes the Toggle (on for any value but 0) or the Dropdown on the active scene object of
+        /// the given name; a new value fires the control's onValueChanged. A missing object or
+        /// control is reported here.
+        /// </summary>
+        static void Set(string name, int value)
+        {
+            GameObject target = GameObject.Find(name);
+            Toggle toggle = target == null ? null : target.GetComponent<Toggle>();
+            Dropdown dropdown = target == null ? null : target.GetComponent<Dropdown>();
+            if (toggle != null)
+            {
+                toggle.isOn = value != 0;
+            }
+            else if (dropdown != null)
+            {
+                dropdown.value = value;
+            }
+            else
+            {
+                Console.Error.WriteLine("No active Toggle or Dropdown named " + name + " in the scene");
+            }
         }
 
         static MonoBehaviour Find(string typeName)

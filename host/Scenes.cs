@@ -58,6 +58,10 @@ namespace Host
             settings.settingsAA = Build.Child<Dropdown>(page, "AntiAliasing");
             settings.settingsHDR = Build.Child<Toggle>(page, "HDR");
             settings.settingsQuickCast = Build.Child<Toggle>(page, "QuickCast");
+            // Each control's onValueChanged calls its handler, as the editor scene wires them.
+            settings.settingsAA.onValueChanged.AddListener(index => settings.AAModeChanged());
+            settings.settingsHDR.onValueChanged.AddListener(on => settings.HDRChanged());
+            settings.settingsQuickCast.onValueChanged.AddListener(on => settings.QuickCastChanged());
         }
 
         /// <summary>The 11x11x11 cubes of the conversion map, seen by their own camera.</summary>

@@ -1,6 +1,8 @@
 // A plain stand-in for the Unity engine, written for this game; not Unity's code.
-// UI: canvases, rect transforms, the canvas renderer's alpha with its cross fade, and the UI graphics.
+// UI: canvases, rect transforms, the canvas renderer's alpha with its cross fade, the UI graphics, and
+// the toggle's and dropdown's value events.
 using System.Collections.Generic;
+using UnityEngine.Events;
 
 namespace UnityEngine
 {
@@ -121,13 +123,50 @@ namespace UnityEngine.UI
         public string text = "";
     }
 
+    /// <summary>A new value fires onValueChanged, as the player flipping the toggle would.</summary>
     public class Toggle : MonoBehaviour
     {
-        public bool isOn;
+        bool on;
+        public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
+
+        public bool isOn
+        {
+            get { return on; }
+            set { onValueChanged.Change(ref on, value); }
+        }
     }
 
+    /// <summary>A new value (an option index) fires onValueChanged, as the player picking it would.</summary>
     public class Dropdown : MonoBehaviour
     {
-        public int value;
+        int index;
+        public UnityEvent<int> onValueChanged = new UnityEvent<int>();
+
+        public int value
+        {
+            get { return index; }
+            set { onValueChanged.Change(ref index, value); }
+        }
+    }
+}
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    /// <summary>Calls its listeners in the order they were added.</summary>
+    public class UnityEvent<T0>
+    {
+        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call) => listeners.Add(call);
+
+        /// <summary>A control's value set: stored, and the listeners called when it differs.</summary>
+        internal void Change(ref T0 field, T0 value)
+        {
+            if (EqualityComparer<T0>.Default.Equals(field, value)) return;
+            field = value;
+            foreach (UnityAction<T0> call in listeners) call(value);
+        }
     }
 }

@@ -20,7 +20,7 @@ public class StartTests
     }
 
     [Fact]
-    public void SettingsAreStoredAndShownWhenTheSettingsOpenAgain()
+    public void SettingsAreStoredShownWhenTheSettingsOpenAgainAndReachTheGame()
     {
         Play.Load("settings");
         Play.Do("frames 1");
@@ -28,17 +28,18 @@ public class StartTests
         Assert.Equal(Settings.defaultAAMode, settings.settingsAA.value);
         Assert.False(settings.settingsQuickCast.isOn);
 
-        settings.settingsAA.value = 1;
-        settings.settingsQuickCast.isOn = true;
-        Play.Do("click SettingsController.AAModeChanged", "click SettingsController.QuickCastChanged");
-        Assert.Equal(1, PlayerPrefs.GetInt(Settings.quickCastSetting));
-
+        Play.Do("set AntiAliasing 1", "set QuickCast 1");
         Engine.LoadScene("settings");
         Play.Do("frames 1");
         settings = Object.FindObjectOfType<SettingsController>();
         Assert.Equal(1, settings.settingsAA.value);
         Assert.True(settings.settingsQuickCast.isOn);
         Assert.False(settings.settingsHDR.isOn);
+
+        // Quick cast: the EMP goes out as Ability2 is pressed.
+        Engine.LoadScene("generated");
+        Play.Do("frames 1", "hold Ability2", "frames 1");
+        Assert.NotNull(Object.FindObjectOfType<AbilityEMPObject>());
     }
 
     [Fact]
