@@ -72,9 +72,19 @@ namespace Host
             return all;
         }
 
+        /// <summary>A blank placeholder image: opaque white, so that a tint shows as it is.</summary>
         public static Texture2D Texture(int size)
         {
-            return new Texture2D(size, size);
+            Texture2D texture = new Texture2D(size, size);
+            for (int x = 0; x < size; x++)
+            {
+                for (int y = 0; y < size; y++)
+                {
+                    texture.SetPixel(x, y, Color.white);
+                }
+            }
+            texture.Apply();
+            return texture;
         }
 
         public static Texture2D[] Textures(int count, int size)
