@@ -53,6 +53,7 @@ namespace Host
             repeater.heatPerShot = 8;
             repeater.maxHeat = 100;
             repeater.coolRate = 40;
+            repeater.ammo = 150;
             Weapon launcher = Gun(weapons, "Launcher", Bolt("Rocket", 40, 15), 0.8f);
             launcher.ammo = 10;
             UnitWeapon weapon = player.AddComponent<UnitWeapon>();

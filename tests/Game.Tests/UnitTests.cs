@@ -44,12 +44,16 @@ public class UnitTests
     }
 
     [Fact]
-    public void TheRepeaterOverheatsAndTheLauncherRunsOutOfAmmo()
+    public void TheRepeaterCountsDownOnTheHudAndOverheatsAndTheLauncherRunsOutOfAmmo()
     {
         PlayerBase player = Play.Game(5, null, Play.NoEnemies);
+        Text count = Object.FindObjectOfType<WeaponDisplay>().weaponAmmos[1];
+        string full = count.text;
         player.ChangeWeapon(true);
         Play.Do("hold Fire1", "frames 80");
         Assert.True(player.weapon.Overheated(WeaponSlot.Primary));
+        Assert.Equal(player.weapon.Ammo(WeaponSlot.Primary).ToString(), count.text);
+        Assert.True(int.Parse(count.text) < int.Parse(full));
 
         Play.Do("release Fire1", "hold Fire2", "frames 420");
         Assert.Equal(0, player.weapon.Ammo(WeaponSlot.Secondary));
