@@ -340,8 +340,6 @@ namespace Host
             Build.Mesh(turret, new Vector3(1.2f, 1, 1.2f), "Turret");
             Build.Sphere(turret, 0.6f, false);
             turret.AddComponent<Rigidbody>().isKinematic = true;
-            UnitHealth health = turret.AddComponent<UnitHealth>();
-            health.maxHealth = 60;
 
             GameObject range = Build.Child(turret, "Range");
             range.layer = LayerMask.NameToLayer("Ignore Raycast");
