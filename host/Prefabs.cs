@@ -210,7 +210,8 @@ namespace Host
         {
             GameObject emp = Build.Prefab("EMP", "Ignore Raycast");
             AbilityEMPObject behavior = emp.AddComponent<AbilityEMPObject>();
-            behavior.lifetime = 1.2f;
+            // Outlives the second ring, which ends about 2.1 s in (the spheres end at about 1.4 s).
+            behavior.lifetime = 2.2f;
             behavior.physicsCollider = Build.Sphere(emp, 0, true);
 
             ExpandingSphere sphere = emp.AddComponent<ExpandingSphere>();
