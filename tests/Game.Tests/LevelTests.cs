@@ -1,0 +1,42 @@
+using UnityEngine;
+using Xunit;
+
+public class LevelTests
+{
+    static CellType[,] Level(int seed)
+    {
+        Play.Load("generated", seed);
+        Play.Do("frames 1");
+        Map map = SingletonBehavior<Map>.Instance;
+        foreach (Coordinate core in map.ObjectiveLocations)
+        {
+            Assert.Equal(CellType.Empty, map.Walls[core.x, core.z]);
+        }
+        return map.Walls;
+    }
+
+    [Fact]
+    public void ASeedGivesTheSameLevelAnotherSeedAnotherAndTheCoresLieOnFloor()
+    {
+        CellType[,] first = Level(5);
+        Assert.Equal(first, Level(5));
+        Assert.NotEqual(first, Level(6));
+    }
+
+    [Fact]
+    public void TheMinimapDiscoversTheCellsAroundThePlayerAsItWalks()
+    {
+        PlayerBase player = Play.Game(5, null, Play.NoEnemies);
+        Minimap minimap = Object.FindObjectOfType<Minimap>();
+        Texture2D texture = (Texture2D)GUI.DrawCalls[0].texture;
+        System.Func<int, int, Color> cell = (x, z) => texture.GetPixel(x * minimap.cellSize + 1, z * minimap.cellSize + 1);
+        Coordinate start = MapUtils.WorldToMap(player.transform.position.x, player.transform.position.z);
+        int ahead = start.x + minimap.mapDiscoveryDist + 2;
+        Assert.Equal(minimap.undiscoveredTint, cell(ahead, start.z));
+
+        Play.Do("axis Horizontal 1", "frames 60", "axis Horizontal 0", "frames 1");
+        Coordinate at = MapUtils.WorldToMap(player.transform.position.x, player.transform.position.z);
+        Assert.Equal(minimap.floorTint, cell(ahead, start.z));
+        Assert.Equal(minimap.undiscoveredTint, cell(at.x, at.z - minimap.mapDiscoveryDist - 1));
+    }
+}
