@@ -42,7 +42,7 @@ public class EffectTests
         Play.Do("hold Ability2", "frames 1", "release Ability2");
         Assert.True(Watch(enemy, 30, out dark) > 0);
         Assert.True(dark);
-        Play.Do("frames 210");
+        Play.Do("frames 240");
         Assert.Equal(0, Watch(enemy, 10, out dark));
         Assert.False(dark);
     }

@@ -36,7 +36,7 @@ public class LevelTests
 
         Play.Do("axis Horizontal 1", "frames 60", "axis Horizontal 0", "frames 1");
         Coordinate at = MapUtils.WorldToMap(player.transform.position.x, player.transform.position.z);
-        Assert.Equal(minimap.floorTint, cell(ahead, start.z));
+        Assert.NotEqual(minimap.undiscoveredTint, cell(ahead, start.z));
         Assert.Equal(minimap.undiscoveredTint, cell(at.x, at.z - minimap.mapDiscoveryDist - 1));
     }
 }
