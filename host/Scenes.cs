@@ -19,6 +19,8 @@ namespace Host
             {
                 LayerMask.AddLayer(layer);
             }
+            // A phased holo wall lets units through, as its NavMeshObstacle, off while phased, implies.
+            Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Unit"), LayerMask.NameToLayer("HoloPhase"));
             Register("menu", () => Menu<MainMenuController>());
             Register("settings", SettingsScene);
             Register("userTestingStartScreen", () => Menu<UserTestingStartController>());

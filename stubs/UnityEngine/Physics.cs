@@ -1,6 +1,6 @@
 // A plain stand-in for the Unity engine, written for this game; not Unity's code.
-// Physics: rigidbodies, sphere and box colliders, trigger and collision messages, ray casts, layers,
-// and the navigation agent that walks straight to its destination.
+// Physics: rigidbodies, sphere and box colliders, trigger and collision messages, bodies kept out of
+// solid colliders, ray casts, layers, and the navigation agent that walks straight to its destination.
 using System;
 using System.Collections.Generic;
 
@@ -159,10 +159,19 @@ namespace UnityEngine
         /// <summary>Pairs touching after the last step; true for trigger contacts.</summary>
         static Dictionary<(Collider, Collider), bool> contacts = new Dictionary<(Collider, Collider), bool>();
 
+        /// <summary>Pairs of layers that never touch.</summary>
+        static readonly bool[,] ignored = new bool[32, 32];
+
         internal static void Clear() => contacts.Clear();
 
-        /// <summary>Moves the rigidbodies, then sends enter/stay/exit messages for pairs that touch, when
-        /// one side has a rigidbody (a non-kinematic one for collisions), as Unity does.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            ignored[layer1, layer2] = ignored[layer2, layer1] = ignore;
+        }
+
+        /// <summary>Moves the rigidbodies, then finds the pairs that touch, when one side has a rigidbody (a
+        /// non-kinematic one for collisions) and their layers don't ignore each other, as Unity does; parts
+        /// the colliding pairs (see Separate) and sends the pairs' enter/stay/exit messages.</summary>
         internal static void Step(float dt)
         {
             foreach (Rigidbody rb in Engine.bodies.ToArray())
@@ -185,11 +194,15 @@ namespace UnityEngine
                 for (int j = 0; j < live.Count; j++)
                 {
                     Collider b = live[j];
-                    if (j == i || (b.body != null && j < i) || a.body == b.body) continue;
+                    if (j == i || (b.body != null && j < i) || a.body == b.body || ignored[a.gameObject.layer, b.gameObject.layer]) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!trigger && a.body.isKinematic && (b.body == null || b.body.isKinematic)) continue;
                     if (Overlap(a.shape, b.shape)) now[a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a)] = trigger;
                 }
+            }
+            foreach (KeyValuePair<(Collider, Collider), bool> pair in now)
+            {
+                if (!pair.Value) Separate(pair.Key.Item1, pair.Key.Item2);
             }
             foreach (KeyValuePair<(Collider, Collider), bool> pair in now)
             {
@@ -228,22 +241,73 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Moves the non-kinematic body's sphere (the game's bodies are spheres) out of the other
+        /// collider along the contact normal, all the way, or halfway each when the other is a
+        /// non-kinematic body too, and takes away each body's velocity into the other. Shapes are read
+        /// afresh, so a sphere that an earlier pair pushed clear stays; one that only touches stays.</summary>
+        static void Separate(Collider a, Collider b)
+        {
+            if (!Moves(a))
+            {
+                Collider t = a;
+                a = b;
+                b = t;
+            }
+            Vector3 normal;
+            float depth = Depth(a.World(), b.World(), out normal);
+            if (depth <= 0) return;
+            float share = Moves(b) ? depth / 2 : depth;
+            Push(a.body, normal * share);
+            if (Moves(b)) Push(b.body, normal * -share);
+        }
+
+        static bool Moves(Collider c) => c.body != null && !c.body.isKinematic;
+
+        static void Push(Rigidbody body, Vector3 by)
+        {
+            body.transform.position += by;
+            Vector3 n = by.normalized;
+            body.velocity -= n * Math.Min(0f, Vector3.Dot(body.velocity, n));
+        }
+
         static bool Overlap(Shape a, Shape b)
         {
             if (a.max.x < b.min.x || b.max.x < a.min.x || a.max.y < b.min.y || b.max.y < a.min.y ||
                 a.max.z < b.min.z || b.max.z < a.min.z) return false;
-            if (a.sphere && b.sphere) return (a.center - b.center).sqrMagnitude <= (a.radius + b.radius) * (a.radius + b.radius);
-            if (a.sphere) return SphereBox(a, b);
-            if (b.sphere) return SphereBox(b, a);
+            Vector3 normal;
+            if (a.sphere) return Depth(a, b, out normal) >= 0;
+            if (b.sphere) return Depth(b, a, out normal) >= 0;
             return BoxBox(a, b);
         }
 
-        static bool SphereBox(Shape s, Shape box)
+        /// <summary>How far sphere s reaches into shape o (below 0: apart), and the way out for s. Spheres on
+        /// one point part along x; a centre inside a box leaves by the nearest face.</summary>
+        static float Depth(Shape s, Shape o, out Vector3 normal)
         {
-            Vector3 p = Quaternion.Inverse(box.rot) * (s.center - box.center);
-            Vector3 closest = new Vector3(Mathf.Clamp(p.x, -box.half.x, box.half.x),
-                Mathf.Clamp(p.y, -box.half.y, box.half.y), Mathf.Clamp(p.z, -box.half.z, box.half.z));
-            return (p - closest).sqrMagnitude <= s.radius * s.radius;
+            if (o.sphere)
+            {
+                Vector3 d = s.center - o.center;
+                float apart = d.magnitude;
+                normal = apart > 0 ? d / apart : Vector3.right;
+                return s.radius + o.radius - apart;
+            }
+            Vector3 p = Quaternion.Inverse(o.rot) * (s.center - o.center), n = Vector3.zero;
+            Vector3 off = p - new Vector3(Mathf.Clamp(p.x, -o.half.x, o.half.x),
+                Mathf.Clamp(p.y, -o.half.y, o.half.y), Mathf.Clamp(p.z, -o.half.z, o.half.z));
+            float dist = off.magnitude, depth = s.radius - dist;
+            if (dist > 0) n = off / dist;
+            else
+            {
+                int axis = 0;
+                for (int i = 1; i < 3; i++)
+                {
+                    if (o.half[i] - Math.Abs(p[i]) < o.half[axis] - Math.Abs(p[axis])) axis = i;
+                }
+                n[axis] = p[axis] < 0 ? -1f : 1f;
+                depth += o.half[axis] - Math.Abs(p[axis]);
+            }
+            normal = o.rot * n;
+            return depth;
         }
 
         /// <summary>Separating axis test of two oriented boxes.</summary>
