@@ -73,8 +73,7 @@ namespace Host
             unit.sightRange = 12;
             unit.attackRange = 8;
             unit.infoRingPrefab = InfoRing();
-            // Moved by its agent, not by forces.
-            enemy.GetComponent<Rigidbody>().isKinematic = true;
+            // Moved by its agent, not by forces; as a non-kinematic body it is kept out of walls and other drones.
             enemy.AddComponent<NavMeshAgent>().stoppingDistance = 0.5f;
 
             GameObject weapons = Build.Child(enemy, "Weapons", new Vector3(0, 0, 0.7f));

@@ -1,8 +1,9 @@
 // A plain stand-in for the Unity engine, written for this game; not Unity's code.
 // Physics: rigidbodies, sphere and box colliders, trigger and collision messages, bodies kept out of
-// solid colliders, ray casts, layers, and the navigation agent that walks straight to its destination.
+// solid colliders, ray casts, layers, and the navigation agent that plans a grid path around what blocks it.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -270,7 +271,7 @@ namespace UnityEngine
             body.velocity -= n * Math.Min(0f, Vector3.Dot(body.velocity, n));
         }
 
-        static bool Overlap(Shape a, Shape b)
+        internal static bool Overlap(Shape a, Shape b)
         {
             if (a.max.x < b.min.x || b.max.x < a.min.x || a.max.y < b.min.y || b.max.y < a.min.y ||
                 a.max.z < b.min.z || b.max.z < a.min.z) return false;
@@ -433,18 +434,36 @@ namespace UnityEngine
         public bool carving;
     }
 
-    /// <summary>Walks in a straight line, level with its start, to the destination at its speed,
-    /// stopping stoppingDistance short (within a millimetre counts as there); it turns to face its way
-    /// when updateRotation is set.</summary>
+    /// <summary>Plans a path to its destination around what blocks it, and walks the path's corners at its
+    /// speed, level with its start, stopping stoppingDistance short (within a millimetre counts as there);
+    /// it turns to face its way when updateRotation is set. Paths are planned at once (none is pending) on
+    /// a grid of nodes half a unit apart over the scene's static colliders, eight ways, not cutting
+    /// corners: a node is blocked where the agent, radius wide and at its height, would meet an enabled
+    /// non-trigger collider without a non-kinematic body (one with a NavMeshObstacle only while that is
+    /// enabled). The path runs from the free node nearest the agent to the destination, or to the free node
+    /// nearest it when that lies half a unit or more away (a destination that can't be reached: to the
+    /// reachable node nearest it); with no path (no free node near either end) the agent stays put.</summary>
     public class NavMeshAgent : Behaviour
     {
-        const float arrived = 1e-3f;
+        const float arrived = 1e-3f, spacing = 0.5f;
+        /// <summary>Nodes searched around a point for the nearest free one: two units each way.</summary>
+        const int reach = 4;
+
+        /// <summary>The static colliders' blocked nodes, kept until those colliders, the height or the
+        /// radius change; node (0, 0) lies at gridMin.</summary>
+        static List<Collider> gridFrom = new List<Collider>();
+        static bool[,] gridBlocked;
+        static Vector3 gridMin;
+        static float gridRadius;
+
         Vector3 target;
+        readonly List<Vector3> corners = new List<Vector3>();
         bool stopped;
 
         public float speed = 3.5f;
         public float angularSpeed = 120f;
         public float stoppingDistance;
+        public float radius = 0.5f;
         public bool updateRotation = true;
 
         public bool hasPath { get; private set; }
@@ -456,18 +475,32 @@ namespace UnityEngine
         {
             get
             {
-                float d = Flat(target - transform.position).magnitude;
+                float d = Left();
                 return !hasPath ? 0f : d - stoppingDistance < arrived ? Math.Min(d, stoppingDistance) : d;
             }
         }
 
         static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0f, v.z);
 
+        /// <summary>The way along the corners still ahead.</summary>
+        float Left()
+        {
+            float d = 0f;
+            Vector3 from = transform.position;
+            foreach (Vector3 corner in corners)
+            {
+                d += Flat(corner - from).magnitude;
+                from = corner;
+            }
+            return d;
+        }
+
         public bool SetDestination(Vector3 target)
         {
             this.target = target;
-            hasPath = true;
-            return true;
+            corners.Clear();
+            hasPath = Plan(transform.position, target);
+            return hasPath;
         }
 
         public void Stop()
@@ -488,19 +521,146 @@ namespace UnityEngine
 
         void Move(float dt)
         {
-            Vector3 pos = transform.position, to = Flat(target - pos);
-            float dist = to.magnitude, step = Math.Min(speed * dt, dist - stoppingDistance);
+            float step = Math.Min(speed * dt, Left() - stoppingDistance);
             if (!hasPath || stopped || step < arrived)
             {
                 velocity = Vector3.zero;
                 return;
             }
-            Vector3 dir = to / dist;
-            transform.position = pos + dir * step;
-            velocity = dir * (step / dt);
-            if (updateRotation)
+            Vector3 moved = Vector3.zero;
+            while (step > 0 && corners.Count > 0)
             {
-                transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(dir), angularSpeed * dt);
+                Vector3 to = Flat(corners[0] - transform.position - moved);
+                float d = to.magnitude;
+                if (d > step)
+                {
+                    moved += to * (step / d);
+                    break;
+                }
+                moved += to;
+                step -= d;
+                corners.RemoveAt(0);
+            }
+            transform.position += moved;
+            velocity = moved / dt;
+            if (updateRotation && moved != Vector3.zero)
+            {
+                transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(moved), angularSpeed * dt);
+            }
+        }
+
+        /// <summary>Fills corners with the path from one point to the other (A* on the grid, a corner
+        /// where the way turns), or, when the other can't be reached, to the reachable node nearest it, as
+        /// Unity's partial path does; false when either point has no free node within reach.</summary>
+        bool Plan(Vector3 from, Vector3 to)
+        {
+            bool[,] blocked = Blocked(from.y);
+            int w = blocked.GetLength(0), start = Nearest(blocked, from), goal = Nearest(blocked, to);
+            if (start < 0 || goal < 0) return false;
+            float[] cost = Enumerable.Repeat(float.PositiveInfinity, blocked.Length).ToArray();
+            int[] previous = new int[blocked.Length];
+            PriorityQueue<int, float> open = new PriorityQueue<int, float>();
+            cost[start] = 0f;
+            open.Enqueue(start, 0f);
+            int end = start;
+            while (open.TryDequeue(out int n, out float _) && n != goal)
+            {
+                if (Flat(Node(n, w) - to).sqrMagnitude < Flat(Node(end, w) - to).sqrMagnitude) end = n;
+                int x = n % w, z = n / w;
+                for (int dx = -1; dx <= 1; dx++)
+                {
+                    for (int dz = -1; dz <= 1; dz++)
+                    {
+                        if (Closed(blocked, x + dx, z + dz) || Closed(blocked, x + dx, z) || Closed(blocked, x, z + dz)) continue;
+                        int m = n + dx + dz * w;
+                        float c = cost[n] + spacing * (dx != 0 && dz != 0 ? 1.41421356f : 1f);
+                        if (c >= cost[m]) continue;
+                        cost[m] = c;
+                        previous[m] = n;
+                        open.Enqueue(m, c + Flat(Node(m, w) - Node(goal, w)).magnitude);
+                    }
+                }
+            }
+            if (!float.IsPositiveInfinity(cost[goal])) end = goal;
+            corners.Add(end == goal && Flat(Node(goal, w) - to).magnitude < spacing ? to : Node(end, w));
+            for (int n = end; n != start && previous[n] != start; n = previous[n])
+            {
+                int p = previous[n];
+                if (n - p != p - previous[p]) corners.Add(Node(p, w));
+            }
+            corners.Reverse();
+            return true;
+        }
+
+        static Vector3 Node(int n, int w) => gridMin + new Vector3(n % w * spacing, 0f, n / w * spacing);
+
+        static bool Closed(bool[,] blocked, int x, int z) =>
+            x < 0 || z < 0 || x >= blocked.GetLength(0) || z >= blocked.GetLength(1) || blocked[x, z];
+
+        /// <summary>The free node nearest the point, within reach; -1 when there is none.</summary>
+        static int Nearest(bool[,] blocked, Vector3 p)
+        {
+            int w = blocked.GetLength(0), best = -1;
+            int x0 = (int)Math.Round((p.x - gridMin.x) / spacing), z0 = (int)Math.Round((p.z - gridMin.z) / spacing);
+            for (int x = x0 - reach; x <= x0 + reach; x++)
+            {
+                for (int z = z0 - reach; z <= z0 + reach; z++)
+                {
+                    if (Closed(blocked, x, z)) continue;
+                    if (best < 0 || Flat(Node(x + z * w, w) - p).sqrMagnitude < Flat(Node(best, w) - p).sqrMagnitude) best = x + z * w;
+                }
+            }
+            return best;
+        }
+
+        /// <summary>The blocked nodes for this agent at height y: the static colliders' (those with no
+        /// rigidbody and no NavMeshObstacle), then the other blocking colliders'.</summary>
+        bool[,] Blocked(float y)
+        {
+            List<Collider> statics = new List<Collider>(), others = new List<Collider>();
+            foreach (Collider c in Engine.colliders)
+            {
+                if (!c.Active || c.isTrigger) continue;
+                Rigidbody body = c.attachedRigidbody;
+                NavMeshObstacle obstacle = c.GetComponent<NavMeshObstacle>();
+                if (body == null && obstacle == null) statics.Add(c);
+                else if ((body == null || body.isKinematic) && (obstacle == null || obstacle.enabled)) others.Add(c);
+            }
+            if (gridBlocked == null || y != gridMin.y || radius != gridRadius || !statics.SequenceEqual(gridFrom))
+            {
+                Vector3 min = Vector3.one * float.MaxValue, max = Vector3.one * float.MinValue;
+                foreach (Collider c in statics)
+                {
+                    Shape s = c.World();
+                    min = Vector3.Min(min, s.min);
+                    max = Vector3.Max(max, s.max);
+                }
+                gridMin = new Vector3(min.x, y, min.z);
+                gridRadius = radius;
+                gridFrom = statics;
+                gridBlocked = new bool[(int)((max.x - min.x) / spacing) + 1, (int)((max.z - min.z) / spacing) + 1];
+                foreach (Collider c in statics) Mark(gridBlocked, c.World());
+            }
+            bool[,] blocked = (bool[,])gridBlocked.Clone();
+            foreach (Collider c in others) Mark(blocked, c.World());
+            return blocked;
+        }
+
+        /// <summary>Blocks the nodes where the agent's footprint, radius wide and half a radius up and down
+        /// from its height, meets the shape.</summary>
+        void Mark(bool[,] blocked, Shape s)
+        {
+            Vector3 half = new Vector3(radius, radius / 2, radius);
+            int x1 = Math.Max(0, (int)Math.Ceiling((s.min.x - radius - gridMin.x) / spacing));
+            int z1 = Math.Max(0, (int)Math.Ceiling((s.min.z - radius - gridMin.z) / spacing));
+            for (int x = x1; x < blocked.GetLength(0) && gridMin.x + x * spacing <= s.max.x + radius; x++)
+            {
+                for (int z = z1; z < blocked.GetLength(1) && gridMin.z + z * spacing <= s.max.z + radius; z++)
+                {
+                    Vector3 c = gridMin + new Vector3(x * spacing, 0f, z * spacing);
+                    Shape foot = new Shape { center = c, half = half, rot = Quaternion.identity, min = c - half, max = c + half };
+                    if (Physics.Overlap(foot, s)) blocked[x, z] = true;
+                }
             }
         }
     }

@@ -3,6 +3,12 @@ using Xunit;
 
 public class PhysicsTests
 {
+    static bool InWallCell(Vector3 position)
+    {
+        Coordinate cell = MapUtils.WorldToMap(position.x, position.z);
+        return SingletonBehavior<Map>.Instance.Walls[cell.x, cell.z] != CellType.Empty;
+    }
+
     [Fact]
     public void ThePlayerWalkingIntoAWallStopsAtIt()
     {
@@ -10,5 +16,24 @@ public class PhysicsTests
         PlayerBase player = Play.Game(5, null, Play.NoEnemies);
         Play.Do("axis Horizontal 1", "frames 300");
         Assert.Equal(50.5, player.transform.position.x, 2);
+    }
+
+    [Fact]
+    public void AnEnemySentToACoreBehindWallsGoesAroundThemAndTakesIt()
+    {
+        // Seed 5: walls lie on the straight way from the enemies' spawn (40, 18) to core 1 at (8, 12), in
+        // the west room; the player waits out of sight in the north room.
+        PlayerBase player = Play.Game(5, null, 0);
+        player.transform.position = new Vector3(46, 0, 46);
+        EnemyBase enemy = Play.Enemy(0);
+        enemy.ChangeBehaviorSet(new Only<EBCoreCapture>(enemy.State));
+        GameObjective core = SingletonBehavior<Map>.Instance.Objectives[1].GetComponent<GameObjective>();
+        ((EBCoreCapture)enemy.BehaviorSet.behavior).SetCore(core.gameObject);
+        for (int i = 0; i < 700 && core.Owner != UnitType.Enemy; i++)
+        {
+            Play.Do("frames 1");
+            Assert.False(InWallCell(enemy.transform.position));
+        }
+        Assert.Equal(UnitType.Enemy, core.Owner);
     }
 }
