@@ -1,8 +1,9 @@
 // A plain stand-in for the Unity engine, written for this game; not Unity's code.
-// Physics: rigidbodies, sphere and box colliders, trigger and collision messages, ray casts, layers,
-// and the navigation agent that walks straight to its destination.
+// Physics: rigidbodies, sphere and box colliders, trigger and collision messages, bodies kept out of
+// solid colliders, ray casts, layers, and the navigation agent that plans a grid path around what blocks it.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -159,10 +160,19 @@ namespace UnityEngine
         /// <summary>Pairs touching after the last step; true for trigger contacts.</summary>
         static Dictionary<(Collider, Collider), bool> contacts = new Dictionary<(Collider, Collider), bool>();
 
+        /// <summary>Pairs of layers that never touch.</summary>
+        static readonly bool[,] ignored = new bool[32, 32];
+
         internal static void Clear() => contacts.Clear();
 
-        /// <summary>Moves the rigidbodies, then sends enter/stay/exit messages for pairs that touch, when
-        /// one side has a rigidbody (a non-kinematic one for collisions), as Unity does.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            ignored[layer1, layer2] = ignored[layer2, layer1] = ignore;
+        }
+
+        /// <summary>Moves the rigidbodies, then finds the pairs that touch, when one side has a rigidbody (a
+        /// non-kinematic one for collisions) and their layers don't ignore each other, as Unity does; parts
+        /// the colliding pairs (see Separate) and sends the pairs' enter/stay/exit messages.</summary>
         internal static void Step(float dt)
         {
             foreach (Rigidbody rb in Engine.bodies.ToArray())
@@ -185,11 +195,15 @@ namespace UnityEngine
                 for (int j = 0; j < live.Count; j++)
                 {
                     Collider b = live[j];
-                    if (j == i || (b.body != null && j < i) || a.body == b.body) continue;
+                    if (j == i || (b.body != null && j < i) || a.body == b.body || ignored[a.gameObject.layer, b.gameObject.layer]) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!trigger && a.body.isKinematic && (b.body == null || b.body.isKinematic)) continue;
                     if (Overlap(a.shape, b.shape)) now[a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a)] = trigger;
                 }
+            }
+            foreach (KeyValuePair<(Collider, Collider), bool> pair in now)
+            {
+                if (!pair.Value) Separate(pair.Key.Item1, pair.Key.Item2);
             }
             foreach (KeyValuePair<(Collider, Collider), bool> pair in now)
             {
@@ -228,22 +242,73 @@ namespace UnityEngine
             }
         }
 
-        static bool Overlap(Shape a, Shape b)
+        /// <summary>Moves the non-kinematic body's sphere (the game's bodies are spheres) out of the other
+        /// collider along the contact normal, all the way, or halfway each when the other is a
+        /// non-kinematic body too, and takes away each body's velocity into the other. Shapes are read
+        /// afresh, so a sphere that an earlier pair pushed clear stays; one that only touches stays.</summary>
+        static void Separate(Collider a, Collider b)
+        {
+            if (!Moves(a))
+            {
+                Collider t = a;
+                a = b;
+                b = t;
+            }
+            Vector3 normal;
+            float depth = Depth(a.World(), b.World(), out normal);
+            if (depth <= 0) return;
+            float share = Moves(b) ? depth / 2 : depth;
+            Push(a.body, normal * share);
+            if (Moves(b)) Push(b.body, normal * -share);
+        }
+
+        static bool Moves(Collider c) => c.body != null && !c.body.isKinematic;
+
+        static void Push(Rigidbody body, Vector3 by)
+        {
+            body.transform.position += by;
+            Vector3 n = by.normalized;
+            body.velocity -= n * Math.Min(0f, Vector3.Dot(body.velocity, n));
+        }
+
+        internal static bool Overlap(Shape a, Shape b)
         {
             if (a.max.x < b.min.x || b.max.x < a.min.x || a.max.y < b.min.y || b.max.y < a.min.y ||
                 a.max.z < b.min.z || b.max.z < a.min.z) return false;
-            if (a.sphere && b.sphere) return (a.center - b.center).sqrMagnitude <= (a.radius + b.radius) * (a.radius + b.radius);
-            if (a.sphere) return SphereBox(a, b);
-            if (b.sphere) return SphereBox(b, a);
+            Vector3 normal;
+            if (a.sphere) return Depth(a, b, out normal) >= 0;
+            if (b.sphere) return Depth(b, a, out normal) >= 0;
             return BoxBox(a, b);
         }
 
-        static bool SphereBox(Shape s, Shape box)
+        /// <summary>How far sphere s reaches into shape o (below 0: apart), and the way out for s. Spheres on
+        /// one point part along x; a centre inside a box leaves by the nearest face.</summary>
+        static float Depth(Shape s, Shape o, out Vector3 normal)
         {
-            Vector3 p = Quaternion.Inverse(box.rot) * (s.center - box.center);
-            Vector3 closest = new Vector3(Mathf.Clamp(p.x, -box.half.x, box.half.x),
-                Mathf.Clamp(p.y, -box.half.y, box.half.y), Mathf.Clamp(p.z, -box.half.z, box.half.z));
-            return (p - closest).sqrMagnitude <= s.radius * s.radius;
+            if (o.sphere)
+            {
+                Vector3 d = s.center - o.center;
+                float apart = d.magnitude;
+                normal = apart > 0 ? d / apart : Vector3.right;
+                return s.radius + o.radius - apart;
+            }
+            Vector3 p = Quaternion.Inverse(o.rot) * (s.center - o.center), n = Vector3.zero;
+            Vector3 off = p - new Vector3(Mathf.Clamp(p.x, -o.half.x, o.half.x),
+                Mathf.Clamp(p.y, -o.half.y, o.half.y), Mathf.Clamp(p.z, -o.half.z, o.half.z));
+            float dist = off.magnitude, depth = s.radius - dist;
+            if (dist > 0) n = off / dist;
+            else
+            {
+                int axis = 0;
+                for (int i = 1; i < 3; i++)
+                {
+                    if (o.half[i] - Math.Abs(p[i]) < o.half[axis] - Math.Abs(p[axis])) axis = i;
+                }
+                n[axis] = p[axis] < 0 ? -1f : 1f;
+                depth += o.half[axis] - Math.Abs(p[axis]);
+            }
+            normal = o.rot * n;
+            return depth;
         }
 
         /// <summary>Separating axis test of two oriented boxes.</summary>
@@ -369,18 +434,36 @@ namespace UnityEngine
         public bool carving;
     }
 
-    /// <summary>Walks in a straight line, level with its start, to the destination at its speed,
-    /// stopping stoppingDistance short (within a millimetre counts as there); it turns to face its way
-    /// when updateRotation is set.</summary>
+    /// <summary>Plans a path to its destination around what blocks it, and walks the path's corners at its
+    /// speed, level with its start, stopping stoppingDistance short (within a millimetre counts as there);
+    /// it turns to face its way when updateRotation is set. Paths are planned at once (none is pending) on
+    /// a grid of nodes half a unit apart over the scene's static colliders, eight ways, not cutting
+    /// corners: a node is blocked where the agent, radius wide and at its height, would meet an enabled
+    /// non-trigger collider without a non-kinematic body (one with a NavMeshObstacle only while that is
+    /// enabled). The path runs from the free node nearest the agent to the destination, or to the free node
+    /// nearest it when that lies half a unit or more away (a destination that can't be reached: to the
+    /// reachable node nearest it); with no path (no free node near either end) the agent stays put.</summary>
     public class NavMeshAgent : Behaviour
     {
-        const float arrived = 1e-3f;
+        const float arrived = 1e-3f, spacing = 0.5f;
+        /// <summary>Nodes searched around a point for the nearest free one: two units each way.</summary>
+        const int reach = 4;
+
+        /// <summary>The static colliders' blocked nodes, kept until those colliders, the height or the
+        /// radius change; node (0, 0) lies at gridMin.</summary>
+        static List<Collider> gridFrom = new List<Collider>();
+        static bool[,] gridBlocked;
+        static Vector3 gridMin;
+        static float gridRadius;
+
         Vector3 target;
+        readonly List<Vector3> corners = new List<Vector3>();
         bool stopped;
 
         public float speed = 3.5f;
         public float angularSpeed = 120f;
         public float stoppingDistance;
+        public float radius = 0.5f;
         public bool updateRotation = true;
 
         public bool hasPath { get; private set; }
@@ -392,18 +475,32 @@ namespace UnityEngine
         {
             get
             {
-                float d = Flat(target - transform.position).magnitude;
+                float d = Left();
                 return !hasPath ? 0f : d - stoppingDistance < arrived ? Math.Min(d, stoppingDistance) : d;
             }
         }
 
         static Vector3 Flat(Vector3 v) => new Vector3(v.x, 0f, v.z);
 
+        /// <summary>The way along the corners still ahead.</summary>
+        float Left()
+        {
+            float d = 0f;
+            Vector3 from = transform.position;
+            foreach (Vector3 corner in corners)
+            {
+                d += Flat(corner - from).magnitude;
+                from = corner;
+            }
+            return d;
+        }
+
         public bool SetDestination(Vector3 target)
         {
             this.target = target;
-            hasPath = true;
-            return true;
+            corners.Clear();
+            hasPath = Plan(transform.position, target);
+            return hasPath;
         }
 
         public void Stop()
@@ -424,19 +521,146 @@ namespace UnityEngine
 
         void Move(float dt)
         {
-            Vector3 pos = transform.position, to = Flat(target - pos);
-            float dist = to.magnitude, step = Math.Min(speed * dt, dist - stoppingDistance);
+            float step = Math.Min(speed * dt, Left() - stoppingDistance);
             if (!hasPath || stopped || step < arrived)
             {
                 velocity = Vector3.zero;
                 return;
             }
-            Vector3 dir = to / dist;
-            transform.position = pos + dir * step;
-            velocity = dir * (step / dt);
-            if (updateRotation)
+            Vector3 moved = Vector3.zero;
+            while (step > 0 && corners.Count > 0)
             {
-                transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(dir), angularSpeed * dt);
+                Vector3 to = Flat(corners[0] - transform.position - moved);
+                float d = to.magnitude;
+                if (d > step)
+                {
+                    moved += to * (step / d);
+                    break;
+                }
+                moved += to;
+                step -= d;
+                corners.RemoveAt(0);
+            }
+            transform.position += moved;
+            velocity = moved / dt;
+            if (updateRotation && moved != Vector3.zero)
+            {
+                transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(moved), angularSpeed * dt);
+            }
+        }
+
+        /// <summary>Fills corners with the path from one point to the other (A* on the grid, a corner
+        /// where the way turns), or, when the other can't be reached, to the reachable node nearest it, as
+        /// Unity's partial path does; false when either point has no free node within reach.</summary>
+        bool Plan(Vector3 from, Vector3 to)
+        {
+            bool[,] blocked = Blocked(from.y);
+            int w = blocked.GetLength(0), start = Nearest(blocked, from), goal = Nearest(blocked, to);
+            if (start < 0 || goal < 0) return false;
+            float[] cost = Enumerable.Repeat(float.PositiveInfinity, blocked.Length).ToArray();
+            int[] previous = new int[blocked.Length];
+            PriorityQueue<int, float> open = new PriorityQueue<int, float>();
+            cost[start] = 0f;
+            open.Enqueue(start, 0f);
+            int end = start;
+            while (open.TryDequeue(out int n, out float _) && n != goal)
+            {
+                if (Flat(Node(n, w) - to).sqrMagnitude < Flat(Node(end, w) - to).sqrMagnitude) end = n;
+                int x = n % w, z = n / w;
+                for (int dx = -1; dx <= 1; dx++)
+                {
+                    for (int dz = -1; dz <= 1; dz++)
+                    {
+                        if (Closed(blocked, x + dx, z + dz) || Closed(blocked, x + dx, z) || Closed(blocked, x, z + dz)) continue;
+                        int m = n + dx + dz * w;
+                        float c = cost[n] + spacing * (dx != 0 && dz != 0 ? 1.41421356f : 1f);
+                        if (c >= cost[m]) continue;
+                        cost[m] = c;
+                        previous[m] = n;
+                        open.Enqueue(m, c + Flat(Node(m, w) - Node(goal, w)).magnitude);
+                    }
+                }
+            }
+            if (!float.IsPositiveInfinity(cost[goal])) end = goal;
+            corners.Add(end == goal && Flat(Node(goal, w) - to).magnitude < spacing ? to : Node(end, w));
+            for (int n = end; n != start && previous[n] != start; n = previous[n])
+            {
+                int p = previous[n];
+                if (n - p != p - previous[p]) corners.Add(Node(p, w));
+            }
+            corners.Reverse();
+            return true;
+        }
+
+        static Vector3 Node(int n, int w) => gridMin + new Vector3(n % w * spacing, 0f, n / w * spacing);
+
+        static bool Closed(bool[,] blocked, int x, int z) =>
+            x < 0 || z < 0 || x >= blocked.GetLength(0) || z >= blocked.GetLength(1) || blocked[x, z];
+
+        /// <summary>The free node nearest the point, within reach; -1 when there is none.</summary>
+        static int Nearest(bool[,] blocked, Vector3 p)
+        {
+            int w = blocked.GetLength(0), best = -1;
+            int x0 = (int)Math.Round((p.x - gridMin.x) / spacing), z0 = (int)Math.Round((p.z - gridMin.z) / spacing);
+            for (int x = x0 - reach; x <= x0 + reach; x++)
+            {
+                for (int z = z0 - reach; z <= z0 + reach; z++)
+                {
+                    if (Closed(blocked, x, z)) continue;
+                    if (best < 0 || Flat(Node(x + z * w, w) - p).sqrMagnitude < Flat(Node(best, w) - p).sqrMagnitude) best = x + z * w;
+                }
+            }
+            return best;
+        }
+
+        /// <summary>The blocked nodes for this agent at height y: the static colliders' (those with no
+        /// rigidbody and no NavMeshObstacle), then the other blocking colliders'.</summary>
+        bool[,] Blocked(float y)
+        {
+            List<Collider> statics = new List<Collider>(), others = new List<Collider>();
+            foreach (Collider c in Engine.colliders)
+            {
+                if (!c.Active || c.isTrigger) continue;
+                Rigidbody body = c.attachedRigidbody;
+                NavMeshObstacle obstacle = c.GetComponent<NavMeshObstacle>();
+                if (body == null && obstacle == null) statics.Add(c);
+                else if ((body == null || body.isKinematic) && (obstacle == null || obstacle.enabled)) others.Add(c);
+            }
+            if (gridBlocked == null || y != gridMin.y || radius != gridRadius || !statics.SequenceEqual(gridFrom))
+            {
+                Vector3 min = Vector3.one * float.MaxValue, max = Vector3.one * float.MinValue;
+                foreach (Collider c in statics)
+                {
+                    Shape s = c.World();
+                    min = Vector3.Min(min, s.min);
+                    max = Vector3.Max(max, s.max);
+                }
+                gridMin = new Vector3(min.x, y, min.z);
+                gridRadius = radius;
+                gridFrom = statics;
+                gridBlocked = new bool[(int)((max.x - min.x) / spacing) + 1, (int)((max.z - min.z) / spacing) + 1];
+                foreach (Collider c in statics) Mark(gridBlocked, c.World());
+            }
+            bool[,] blocked = (bool[,])gridBlocked.Clone();
+            foreach (Collider c in others) Mark(blocked, c.World());
+            return blocked;
+        }
+
+        /// <summary>Blocks the nodes where the agent's footprint, radius wide and half a radius up and down
+        /// from its height, meets the shape.</summary>
+        void Mark(bool[,] blocked, Shape s)
+        {
+            Vector3 half = new Vector3(radius, radius / 2, radius);
+            int x1 = Math.Max(0, (int)Math.Ceiling((s.min.x - radius - gridMin.x) / spacing));
+            int z1 = Math.Max(0, (int)Math.Ceiling((s.min.z - radius - gridMin.z) / spacing));
+            for (int x = x1; x < blocked.GetLength(0) && gridMin.x + x * spacing <= s.max.x + radius; x++)
+            {
+                for (int z = z1; z < blocked.GetLength(1) && gridMin.z + z * spacing <= s.max.z + radius; z++)
+                {
+                    Vector3 c = gridMin + new Vector3(x * spacing, 0f, z * spacing);
+                    Shape foot = new Shape { center = c, half = half, rot = Quaternion.identity, min = c - half, max = c + half };
+                    if (Physics.Overlap(foot, s)) blocked[x, z] = true;
+                }
             }
         }
     }
