@@ -107,9 +107,9 @@ public class CaptureAndGuard : BehaviorSet {
     }
 
     public override void Think() {
-        // Picks a new core when there is none or this one is already taken. The uncaptured core
-        // nearest the enemy comes first.
-        if(objective == null || state.CoreCaptured(objective)) {
+        // Picks a new core when there is none, or when this one is already taken and an uncaptured
+        // one is known. The uncaptured core nearest the enemy comes first.
+        if(objective == null || (state.CoreCaptured(objective) && state.HasKnownUncapturedCores())) {
             GameObject nearestCore = state.GetCore(EnemyState.GetCoreType.Uncaptured);
             if(nearestCore != null) { //there is an uncaptured core
                 objective = nearestCore;

@@ -15,11 +15,13 @@ public class DynamicLearner : Learner {
     }
 
     public override BehaviorSet InitializeBehavior(int id) {
+        // A respawn comes before this frame's refresh, so the metrics would still read the enemy dead.
+        SingletonBehavior<MetricTracker>.Instance.UpdateMetrics();
         return MakeSet(id, Choose(id));
     }
 
     public override void Timeout() {
-        for (int id = 0; id < states.Length; id++) {
+        for (int id = 0; id < states.Length && !gameOver; id++) {
             if (states[id] == null) {
                 continue;
             }

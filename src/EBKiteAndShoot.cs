@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class EBKiteAndShoot : EnemyBehavior {
 
-    private const float nearFactor = 0.4f, farFactor = 0.8f;
+    protected const float nearFactor = 0.4f, farFactor = 0.8f;
 
     bool backingOff;
 

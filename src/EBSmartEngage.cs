@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Kites and shoots like EBKiteAndShoot, but once weak it backs off to the edge of its sight range
-/// while still firing.
+/// Kites and shoots like EBKiteAndShoot, but once weak it backs off beyond kiting range to the edge
+/// of its attack range, where its sets keep it, while still firing.
 /// </summary>
 public class EBSmartEngage : EBKiteAndShoot {
 
@@ -17,7 +17,7 @@ public class EBSmartEngage : EBKiteAndShoot {
 
     public override void Think() {
         if (state.eBase.WeaknessCheck(shieldThreshold, healthThreshold)) {
-            KeepDistance(state.eBase.attackRange, state.eBase.sightRange, MovementState.Running);
+            KeepDistance(state.eBase.attackRange * farFactor, state.eBase.attackRange, MovementState.Running);
             ShootOrLook();
         }
         else {

@@ -6,7 +6,6 @@ using UnityEngine;
 /// </summary>
 public class EnemyBase : UnitBase, MetricSource
 {
-    private const float runFactor = 1.5f;
     /// <summary>
     /// The weapon fires only when the player lies within this many degrees of the drone's facing.
     /// </summary>
@@ -21,6 +20,7 @@ public class EnemyBase : UnitBase, MetricSource
     private InfoRingFollow infoRing;
     private NavMeshAgent agent;
     private string shownText;
+    private AbilityObject reachedDecoy;
 
     public BehaviorSet BehaviorSet
     {
@@ -96,7 +96,7 @@ public class EnemyBase : UnitBase, MetricSource
     internal void Go(MovementState gait)
     {
         moveState = gait;
-        agent.speed = gait == MovementState.Running ? Speed * runFactor : Speed;
+        agent.speed = Speed;
         agent.Resume();
     }
 
@@ -181,13 +181,17 @@ public class EnemyBase : UnitBase, MetricSource
     }
 
     /// <summary>
-    /// A player's decoy is taken for the player.
+    /// A player's decoy is taken for the player until the enemy has come near enough to forget it.
     /// </summary>
     private void FollowDecoy(AbilityObject ability)
     {
-        if (ability is AbilityDecoyObject && ability.Owner == UnitType.Player)
+        if (ability is AbilityDecoyObject && ability.Owner == UnitType.Player && ability != reachedDecoy)
         {
             state.LastPlayerLocation = ability.transform.position;
+            if (Vector3.Distance(transform.position, ability.transform.position) <= EnemyState.forgetDistance)
+            {
+                reachedDecoy = ability;
+            }
         }
     }
 

@@ -10,13 +10,13 @@ public class EnemyState {
     public enum GetCoreType { Uncaptured, EnemyOwned, PlayerOwned }
 
     /// <summary>
-    /// Cells within this many cells of an enemy count as explored.
+    /// Cells within this many cells of an enemy count as explored, and so do the cells it has in sight.
     /// </summary>
     const int exploreRadius = 2;
     /// <summary>
     /// A known location this close that shows no player is forgotten.
     /// </summary>
-    const float forgetDistance = 2f;
+    internal const float forgetDistance = 2f;
 
     public static List<GameObject> objectives;
     public static bool[,] explored;
@@ -34,6 +34,7 @@ public class EnemyState {
     public Vector3 hitDirection;
 
     private bool playerDetected;
+    private Coordinate lookedFrom;
 
     public EnemyState(EnemyBase eBase) {
         this.eBase = eBase;
@@ -71,11 +72,15 @@ public class EnemyState {
         Vector3 here = pos;
         bool[,] walkable = map.Traversability();
         Coordinate cell = MapUtils.WorldToMap(here.x, here.z);
-        int maxX = Mathf.Min(cell.x + exploreRadius, walkable.GetLength(0) - 1);
-        int maxZ = Mathf.Min(cell.z + exploreRadius, walkable.GetLength(1) - 1);
-        for (int x = Mathf.Max(cell.x - exploreRadius, 0); x <= maxX; x++) {
-            for (int z = Mathf.Max(cell.z - exploreRadius, 0); z <= maxZ; z++) {
-                if (walkable[x, z] && !explored[x, z]) {
+        // Looked over only from a new cell, as far as the sight range reaches (two world units a cell).
+        int lookRadius = cell.Equals(lookedFrom) ? 0 : Mathf.CeilToInt(eBase.sightRange / 2);
+        lookedFrom = cell;
+        int maxX = Mathf.Min(cell.x + lookRadius, walkable.GetLength(0) - 1);
+        int maxZ = Mathf.Min(cell.z + lookRadius, walkable.GetLength(1) - 1);
+        for (int x = Mathf.Max(cell.x - lookRadius, 0); x <= maxX; x++) {
+            for (int z = Mathf.Max(cell.z - lookRadius, 0); z <= maxZ; z++) {
+                bool near = Mathf.Abs(x - cell.x) <= exploreRadius && Mathf.Abs(z - cell.z) <= exploreRadius;
+                if (walkable[x, z] && !explored[x, z] && (near || InSight(MapUtils.MapToWorld(x, z)))) {
                     explored[x, z] = true;
                     ExploredCount++;
                 }
@@ -110,6 +115,16 @@ public class EnemyState {
             return true;
         }
         return false;
+    }
+
+    /// <summary>
+    /// Within sight range with nothing but units in the way.
+    /// </summary>
+    private bool InSight(Vector3 point) {
+        Vector3 dir = point - pos;
+        dir.y = 0;
+        int mask = ~LayerMask.GetMask("Unit", "InteractionCollider", "Weapon", "HoloPhase", "Ignore Raycast");
+        return dir.magnitude <= eBase.sightRange && !Physics.Raycast(pos, dir, dir.magnitude, mask);
     }
 
     public bool PlayerDetected() {

@@ -14,6 +14,10 @@ public abstract class Learner {
     /// </summary>
     protected EnemyState[] states;
     protected BehaviorSet[] sets;
+    /// <summary>
+    /// Set when the game ends; no timeouts run after it.
+    /// </summary>
+    protected bool gameOver;
 
     protected Learner(BehaviorListener listener) {
         this.listener = listener;
@@ -37,7 +41,7 @@ public abstract class Learner {
     }
 
     public virtual void EndGame() {
-        // Nothing carries over from a game yet.
+        gameOver = true;
     }
 
     /// <summary>

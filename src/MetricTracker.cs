@@ -31,7 +31,7 @@ public class MetricTracker : SingletonBehavior<MetricTracker>, EventListener
 		SingletonBehavior<EventTracker>.Instance.Subscribe(this, GameEventType.PostUpdate);
 	}
 
-	private void UpdateMetrics()
+	public void UpdateMetrics()
 	{
 		// Iterate through all the metric keys that we have
 		foreach(var pair in sourceKeys)

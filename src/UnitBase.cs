@@ -7,8 +7,9 @@ using UnityEngine;
 /// </summary>
 public class UnitBase : MonoBehaviour
 {
+    private const float runFactor = 1.5f;
+
     public UnitType type;
-    public float Speed;
     public float turnRate;
     public Animator animator;
 
@@ -22,6 +23,7 @@ public class UnitBase : MonoBehaviour
     protected MovementState moveState;
     protected InteractionObject interaction;
 
+    [SerializeField] private float speed;
     private bool alive;
     private float stunTime;
     private UnitSounds sounds;
@@ -51,6 +53,15 @@ public class UnitBase : MonoBehaviour
     public MovementState MoveState
     {
         get { return moveState; }
+    }
+
+    /// <summary>
+    /// The speed for the move state: the set speed, runFactor times it while running.
+    /// </summary>
+    public float Speed
+    {
+        get { return moveState == MovementState.Running ? speed * runFactor : speed; }
+        set { speed = value; }
     }
 
     void Awake()

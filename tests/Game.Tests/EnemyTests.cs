@@ -43,15 +43,22 @@ public class EnemyTests
         { "Scout", Scout.Attributes }, { "SplitPush", SplitPush.Attributes },
     };
 
-    /// <summary>Enemy 0 alone, halted at the spawn and running only T, with the player placed.</summary>
-    static EnemyBase Run<T>(PlayerBase player, Vector3 playerAt) where T : EnemyBehavior
+    /// <summary>Enemy 0 alone, halted at the spawn and playing set S, with the player placed.</summary>
+    static EnemyBase Run<S>(PlayerBase player, Vector3 playerAt) where S : BehaviorSet
     {
         EnemyBase enemy = Play.Enemy(0);
         enemy.transform.position = Spawn;
         enemy.Stop();
-        enemy.ChangeBehaviorSet(new Only<T>(enemy.State));
+        enemy.ChangeBehaviorSet((S)System.Activator.CreateInstance(typeof(S), enemy.State));
         player.transform.position = playerAt;
         return enemy;
+    }
+
+    /// <summary>The behaviour that enemy 0 last showed on its info ring, as the log tells.</summary>
+    static string Shown(string log)
+    {
+        MatchCollection shown = Regex.Matches(log, @"Enemy 0: \w+ / (\w+)");
+        return shown[shown.Count - 1].Groups[1].Value;
     }
 
     static float Distance(Component a, Component b)
@@ -125,6 +132,8 @@ public class EnemyTests
         Match pick = Pick.Match(Play.Log("frames 260"));
         Assert.True(pick.Success);
         Assert.Equal("0", pick.Groups[1].Value);
+        // Read after the respawn: 10 * (0.5 + (1 - 10 / 150) / 2) rounds to 10.
+        Assert.Equal("10", pick.Groups[2].Value);
         AssertNearest(pick);
         Assert.Equal(pick.Groups[5].Value, enemy.BehaviorSet.GetType().Name);
     }
@@ -166,7 +175,7 @@ public class EnemyTests
     public void DeathChargeClosesInAndFires()
     {
         PlayerBase player = Play.Game(5, null, 0);
-        EnemyBase enemy = Run<EBDeathCharge>(player, Spawn + 10 * Vector3.right);
+        EnemyBase enemy = Run<Only<EBDeathCharge>>(player, Spawn + 10 * Vector3.right);
         Play.Do("frames 50");
         Assert.True(Distance(enemy, player) < 7);
         Assert.True(Fired(enemy, player));
@@ -176,7 +185,7 @@ public class EnemyTests
     public void KiteAndShootFiresFromBetweenFortyAndEightyPercentOfItsRange()
     {
         PlayerBase player = Play.Game(5, null, 0);
-        EnemyBase enemy = Run<EBKiteAndShoot>(player, Spawn - 2 * Vector3.right);
+        EnemyBase enemy = Run<Only<EBKiteAndShoot>>(player, Spawn - 2 * Vector3.right);
         Play.Do("frames 100");
         float distance = Distance(enemy, player);
         Assert.InRange(distance, 0.4f * enemy.attackRange, 0.8f * enemy.attackRange);
@@ -184,23 +193,24 @@ public class EnemyTests
     }
 
     [Fact]
-    public void SmartEngageBacksOffBeyondKitingRangeWhenWeak()
+    public void SmartEngageBacksOffBeyondKitingRangeButNotOutOfAttackRangeWhenWeak()
     {
         PlayerBase player = Play.Game(5, null, 0);
-        EnemyBase enemy = Run<EBSmartEngage>(player, Spawn + 5 * Vector3.right);
+        EnemyBase enemy = Run<Only<EBSmartEngage>>(player, Spawn + 5 * Vector3.right);
         // No shield and under half health: weak by the default thresholds.
         enemy.Damage(enemy.health.maxShield + 0.6f * enemy.health.maxHealth, WeaponType.Ranged, Vector3.forward, null);
         Assert.True(enemy.WeaknessCheck(0, 0.5f));
-        // Five units lies inside the plain kite's band, where it would hold still.
+        // Five units lies inside the plain kite's band, where it would hold still; the sets keep it
+        // only within attack range.
         Play.Do("frames 100");
-        Assert.True(Distance(enemy, player) > 0.8f * enemy.attackRange);
+        Assert.InRange(Distance(enemy, player), 0.8f * enemy.attackRange, enemy.attackRange);
     }
 
     [Fact]
     public void AvoidPlayerEndsFartherFromThePlayer()
     {
         PlayerBase player = Play.Game(5, null, 0);
-        EnemyBase enemy = Run<EBAvoidPlayer>(player, Spawn - 2 * Vector3.right);
+        EnemyBase enemy = Run<Only<EBAvoidPlayer>>(player, Spawn - 2 * Vector3.right);
         Play.Do("frames 100");
         // Away, not through: nearer where it started than the player.
         Assert.True(Distance(enemy, player) > 8);
@@ -208,10 +218,46 @@ public class EnemyTests
     }
 
     [Fact]
+    public void ASplitPushDroneFleesAPlayerInSightAndExploresElsewhere()
+    {
+        // Eight units east in the spawn room: it flees within seven, and the cells round the player
+        // are in its sight and so explored, so exploring takes it elsewhere, not back to the player.
+        PlayerBase player = Play.Game(5, null, 0);
+        EnemyBase enemy = Run<SplitPush>(player, Spawn + 8 * Vector3.right);
+        string log = Play.Log("frames 200");
+        Assert.True(Regex.Matches(log, "Enemy 0: ").Count < 5);
+        Assert.True(Distance(enemy, player) > 12);
+    }
+
+    [Fact]
+    public void CaptureAndGuardPatrolsItsCoreAndFightsAPlayerWhoComesNear()
+    {
+        // The core below the spawn room is the only one it knows of.
+        PlayerBase player = Play.Game(5, null, 0);
+        Run<CaptureAndGuard>(player, PlayerSpawn);
+        Assert.Equal("EBAreaPatrol", Shown(Play.Log("frames 300")));
+
+        // Within four units of the core and in sight: it charges.
+        player.transform.position = new Vector3(43, 0, 12);
+        Assert.Equal("EBDeathCharge", Shown(Play.Log("frames 2")));
+    }
+
+    [Fact]
+    public void ADecoyDrawsAnEnemyOnceWithoutSwitchingEveryFrame()
+    {
+        PlayerBase player = Play.Game(5, null, 0);
+        Run<MadChase>(player, PlayerSpawn);
+        player.UseAbility(0, Spawn + 4 * Vector3.right);
+        // It searches at the decoy, forgets it there and explores on.
+        MatchCollection shown = Regex.Matches(Play.Log("frames 200"), @"Enemy 0: MadChase / (\w+)");
+        Assert.Equal(new[] { "EBSearchAndDestroy", "EBMapExplore" }, shown.Select(m => m.Groups[1].Value));
+    }
+
+    [Fact]
     public void MapExploreRaisesTheExploredCellCount()
     {
         PlayerBase player = Play.Game(5, null, 0);
-        Run<EBMapExplore>(player, PlayerSpawn);
+        Run<Only<EBMapExplore>>(player, PlayerSpawn);
         Play.Do("frames 1");
         int explored = EnemyState.ExploredCount;
         Play.Do("frames 100");
@@ -222,7 +268,7 @@ public class EnemyTests
     public void CoreCaptureTakesTheGivenCore()
     {
         PlayerBase player = Play.Game(5, null, 0);
-        EnemyBase enemy = Run<EBCoreCapture>(player, PlayerSpawn);
+        EnemyBase enemy = Run<Only<EBCoreCapture>>(player, PlayerSpawn);
         GameObject core = SingletonBehavior<Map>.Instance.Objectives
             .OrderBy(c => Vector3.Distance(c.transform.position, Spawn)).First();
         ((EBCoreCapture)enemy.BehaviorSet.behavior).SetCore(core);
@@ -234,7 +280,7 @@ public class EnemyTests
     public void SearchAndDestroyHeadsForThePlayersLastKnownLocation()
     {
         PlayerBase player = Play.Game(5, null, 0);
-        EnemyBase enemy = Run<EBSearchAndDestroy>(player, Spawn + 10 * Vector3.right);
+        EnemyBase enemy = Run<Only<EBSearchAndDestroy>>(player, Spawn + 10 * Vector3.right);
         Play.Do("frames 1");
         Vector3 seen = player.transform.position;
         player.transform.position = PlayerSpawn;
@@ -247,7 +293,7 @@ public class EnemyTests
     public void AHitFillsTheStateAndAreaPatrolTurnsTowardTheAttacker()
     {
         PlayerBase player = Play.Game(5, null, 0);
-        EnemyBase enemy = Run<EBAreaPatrol>(player, PlayerSpawn);
+        EnemyBase enemy = Run<Only<EBAreaPatrol>>(player, PlayerSpawn);
         // Facing north; halted, so the way to the attacker stays west.
         enemy.transform.rotation = Quaternion.LookRotation(Vector3.forward);
         // A bolt travelling east: the attacker stands to the west.

@@ -34,17 +34,19 @@ public class GameFlowTests
     }
 
     [Fact]
-    public void TheGameEndsWhenTimeRunsOutCountsTheGameAndOpensTheReplayScreen()
+    public void TheGameEndsWhenTimeRunsOutCountsTheGameStopsPickingAndOpensTheReplayScreen()
     {
+        // It ends at 29 s (frame 1450), before the learner's timeout at 30 s.
         Play.Load("generated", 5, LearnerType.DynamicLearner);
-        SingletonBehavior<GameController>.Instance.logic.gameLength = 1;
-        Play.Do("frames 55");
+        SingletonBehavior<GameController>.Instance.logic.gameLength = 29;
+        Play.Do("frames 1460");
         Assert.True(SingletonBehavior<GameController>.Instance.GameOver);
         Assert.Equal(1, BehaviorAttributes.gameNumber);
         Assert.Equal(1, BehaviorAttributes.firstGamesPlayed);
         Assert.StartsWith("Time's up!", Object.FindObjectOfType<MessageDisplay>().textBox.text);
+        Assert.DoesNotContain("fitness", Play.Log("frames 50"));
 
-        Play.Do("frames 160");
+        Play.Do("frames 110");
         Assert.Equal("userTestingReplayScreen", Engine.SceneName);
     }
 

@@ -17,18 +17,20 @@ public class UnitTests
     }
 
     [Fact]
-    public void ThePlayerMovesWithTheAxesAndRunsOrCrawlsWithTheButtons()
+    public void ThePlayerMovesWithTheAxesAndRunsFasterOrCrawlsWithTheButtons()
     {
         PlayerBase player = Play.Game(5, null, Play.NoEnemies);
         Vector3 start = player.transform.position;
         Play.Do("axis Horizontal 1", "frames 50");
         Assert.True(player.transform.position.x - start.x > 1);
         Assert.Equal(MovementState.Walking, player.MoveState);
+        float walking = player.GetComponent<Rigidbody>().velocity.x;
 
         Play.Do("hold Crawl", "frames 1");
         Assert.Equal(MovementState.Crawling, player.MoveState);
-        Play.Do("hold Run", "frames 1");
+        Play.Do("hold Run", "frames 50");
         Assert.Equal(MovementState.Running, player.MoveState);
+        Assert.True(player.GetComponent<Rigidbody>().velocity.x > 1.4f * walking);
         Play.Do("axis Horizontal 0", "frames 1");
         Assert.Equal(MovementState.Resting, player.MoveState);
     }
