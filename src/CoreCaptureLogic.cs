@@ -17,7 +17,7 @@ public class CoreCaptureLogic : GameLogic, MetricSource
         get { return CoreCount(UnitType.Player); }
     }
 
-    public int EnemyCoreCount
+    private int EnemyCoreCount
     {
         get { return CoreCount(UnitType.Enemy); }
     }

@@ -11,8 +11,6 @@ public class EBAvoidPlayer : EnemyBehavior {
 
     public EBAvoidPlayer(EnemyState state) : base(state) { }
 
-    public override int Priority { get { return 3; } }
-
     public override void Think() {
         base.Think();
         if (state.HasKnownLocation()) {

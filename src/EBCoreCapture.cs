@@ -12,8 +12,6 @@ public class EBCoreCapture : EnemyBehavior {
 
     public EBCoreCapture(EnemyState state) : base(state) { }
 
-    public override int Priority { get { return 2; } }
-
     public void SetCore(GameObject core) {
         if (core != this.core) {
             this.core = core;

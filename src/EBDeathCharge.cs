@@ -7,8 +7,6 @@ public class EBDeathCharge : EnemyBehavior {
 
     public EBDeathCharge(EnemyState state) : base(state) { }
 
-    public override int Priority { get { return 4; } }
-
     public override void Think() {
         base.Think();
         if (state.HasKnownLocation()) {

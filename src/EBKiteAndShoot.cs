@@ -12,8 +12,6 @@ public class EBKiteAndShoot : EnemyBehavior {
 
     public EBKiteAndShoot(EnemyState state) : base(state) { }
 
-    public override int Priority { get { return 3; } }
-
     public override void Think() {
         base.Think();
         KeepDistance(state.eBase.attackRange * nearFactor, state.eBase.attackRange * farFactor, MovementState.Walking);

@@ -14,8 +14,6 @@ public class EBMapExplore : EnemyBehavior {
 
     public EBMapExplore(EnemyState state) : base(state) { }
 
-    public override int Priority { get { return 1; } }
-
     public void Avoid(Vector3 point) {
         avoidPoint = point;
         picked = false;

@@ -10,8 +10,6 @@ public class EBSearchAndDestroy : EnemyBehavior {
 
     public EBSearchAndDestroy(EnemyState state) : base(state) { }
 
-    public override int Priority { get { return 2; } }
-
     public override void Think() {
         base.Think();
         if (state.HasKnownLocation()) {

@@ -22,16 +22,6 @@ public class EnemyBase : UnitBase, MetricSource
     private string shownText;
     private AbilityObject reachedDecoy;
 
-    public BehaviorSet BehaviorSet
-    {
-        get { return behaviorSet; }
-    }
-
-    public EnemyState State
-    {
-        get { return state; }
-    }
-
     public override void OnStart()
     {
         agent = GetComponent<NavMeshAgent>();

@@ -19,7 +19,7 @@ public abstract class EnemyBehavior {
         agent = state.eBase.GetComponent<NavMeshAgent>();
     }
 
-    public abstract int Priority { get; }
+    public virtual int Priority { get { return 0; } }
 
     public virtual void Think() {
         // Nothing shared yet; behaviours call it first so upkeep can go here.

@@ -44,7 +44,7 @@ public class EnemyState {
         }
     }
 
-    public static void Reset() {
+    private static void Reset() {
         map = SingletonBehavior<Map>.Instance;
         objectives = map.Objectives;
         knownCores = new HashSet<GameObject>();

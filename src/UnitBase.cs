@@ -45,7 +45,7 @@ public class UnitBase : MonoBehaviour
         get { return alive; }
     }
 
-    public bool Stunned
+    private bool Stunned
     {
         get { return stunTime > 0; }
     }

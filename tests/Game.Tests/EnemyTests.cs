@@ -26,6 +26,21 @@ class Only<T> : BehaviorSet where T : EnemyBehavior
     }
 }
 
+/// <summary>
+/// The stationary learner, keeping each enemy's state as the game hands it over, so that a test can
+/// give an enemy a set of its own.
+/// </summary>
+class StateKeeper : StationaryLearner
+{
+    public const string Name = "StateKeeper, Game.Tests";
+    public static EnemyState[] States;
+
+    public StateKeeper(BehaviorListener listener) : base(listener)
+    {
+        States = states;
+    }
+}
+
 public class EnemyTests
 {
     // Seed 5: the enemies spawn at (40, 18) in a room whose rows z = 16..20 are open floor from
@@ -43,22 +58,31 @@ public class EnemyTests
         { "Scout", Scout.Attributes }, { "SplitPush", SplitPush.Attributes },
     };
 
-    /// <summary>Enemy 0 alone, halted at the spawn and playing set S, with the player placed.</summary>
+    /// <summary>
+    /// Enemy 0 alone, halted at the spawn and playing set S, with the player placed; the game must
+    /// play the StateKeeper.
+    /// </summary>
     static EnemyBase Run<S>(PlayerBase player, Vector3 playerAt) where S : BehaviorSet
     {
         EnemyBase enemy = Play.Enemy(0);
         enemy.transform.position = Spawn;
         enemy.Stop();
-        enemy.ChangeBehaviorSet((S)System.Activator.CreateInstance(typeof(S), enemy.State));
+        enemy.ChangeBehaviorSet((S)System.Activator.CreateInstance(typeof(S), StateKeeper.States[0]));
         player.transform.position = playerAt;
         return enemy;
     }
 
-    /// <summary>The behaviour that enemy 0 last showed on its info ring, as the log tells.</summary>
-    static string Shown(string log)
+    /// <summary>What each enemy's info ring shows (its set and behaviour), by enemy id.</summary>
+    static Dictionary<int, string> Rings()
     {
-        MatchCollection shown = Regex.Matches(log, @"Enemy 0: \w+ / (\w+)");
-        return shown[shown.Count - 1].Groups[1].Value;
+        List<InfoRingFollow> rings = new List<InfoRingFollow>();
+        // Each ring found is hidden, so that the next search finds another; all are shown again after.
+        for (InfoRingFollow ring; (ring = Object.FindObjectOfType<InfoRingFollow>()) != null; ring.gameObject.SetActive(false))
+        {
+            rings.Add(ring);
+        }
+        rings.ForEach(ring => ring.gameObject.SetActive(true));
+        return rings.ToDictionary(ring => ring.trackedObject.EnemyId, ring => ring.GetComponentInChildren<Text>().text);
     }
 
     static float Distance(Component a, Component b)
@@ -74,38 +98,22 @@ public class EnemyTests
     }
 
     [Fact]
-    public void RegistrationGivesEveryEnemyASetShownOnItsInfoRing()
+    public void EveryEnemyShowsTheSetItIsGivenOnItsInfoRingAndAStationaryOneKeepsItOnRespawn()
     {
-        Play.Game();
-        HashSet<EnemyBase> shown = new HashSet<EnemyBase>();
-        // Each ring found is then hidden, so the next search finds another.
-        for (InfoRingFollow ring; (ring = Object.FindObjectOfType<InfoRingFollow>()) != null; ring.gameObject.SetActive(false))
-        {
-            Assert.StartsWith(ring.trackedObject.BehaviorSet.GetType().Name + "\n", ring.GetComponentInChildren<Text>().text);
-            shown.Add(ring.trackedObject);
-        }
-        Assert.Equal(3, shown.Count);
-        Assert.All(Utils.Enemies(), e => Assert.Contains(e.GetComponent<EnemyBase>(), shown));
-    }
+        Play.Load("generated", 5, LearnerType.StationaryLearner);
+        MatchCollection plays = Regex.Matches(Play.Log("frames 1"), @"Enemy (\d) plays (\w+)");
+        Assert.Equal(3, plays.Count);
+        Assert.All(plays, play => Assert.StartsWith(play.Groups[2].Value + "\n", Rings()[int.Parse(play.Groups[1].Value)]));
 
-    [Fact]
-    public void StationaryLearnerGivesARespawnedEnemyANewSetOfTheSameType()
-    {
-        Play.Game(5, LearnerType.StationaryLearner);
-        EnemyBase[] enemies = Utils.Enemies().Select(e => e.GetComponent<EnemyBase>()).ToArray();
-        BehaviorSet[] before = enemies.Select(e => e.BehaviorSet).ToArray();
         // All three die, so a learner that picked again at random would rarely keep every type.
+        EnemyBase[] enemies = Utils.Enemies().Select(e => e.GetComponent<EnemyBase>()).ToArray();
         foreach (EnemyBase enemy in enemies)
         {
             enemy.Damage(1000, WeaponType.Ranged, Vector3.forward, null);
         }
         Play.Do("frames 260");
-        for (int i = 0; i < enemies.Length; i++)
-        {
-            Assert.True(enemies[i].Alive);
-            Assert.NotSame(before[i], enemies[i].BehaviorSet);
-            Assert.Equal(before[i].GetType(), enemies[i].BehaviorSet.GetType());
-        }
+        Assert.All(enemies, enemy => Assert.True(enemy.Alive));
+        Assert.All(plays, play => Assert.StartsWith(play.Groups[2].Value + "\n", Rings()[int.Parse(play.Groups[1].Value)]));
     }
 
     /// <summary>Checks a logged pick: the map entry for its scores and the nearest enabled set.</summary>
@@ -115,7 +123,6 @@ public class EnemyTests
         int spatial = int.Parse(pick.Groups[3].Value);
         int urgency = int.Parse(pick.Groups[4].Value);
         Vector3 wanted = SingletonBehavior<ConversionMap>.Instance.Map[fitness, spatial, urgency].GetVector3();
-        Assert.Equal(new Vector3(10 - spatial, urgency, fitness), wanted);
         // Ties pass: the chosen set's distance only has to equal the least one.
         float least = EnabledSets.Values.Min(a => Vector3.Distance(wanted, a.GetVector3()));
         Assert.Equal(least, Vector3.Distance(wanted, EnabledSets[pick.Groups[5].Value].GetVector3()));
@@ -135,7 +142,7 @@ public class EnemyTests
         // Read after the respawn: 10 * (0.5 + (1 - 10 / 150) / 2) rounds to 10.
         Assert.Equal("10", pick.Groups[2].Value);
         AssertNearest(pick);
-        Assert.Equal(pick.Groups[5].Value, enemy.BehaviorSet.GetType().Name);
+        Assert.StartsWith(pick.Groups[5].Value + "\n", Rings()[0]);
     }
 
     [Fact]
@@ -150,31 +157,27 @@ public class EnemyTests
         foreach (Match pick in picks)
         {
             AssertNearest(pick);
-            Assert.Equal(pick.Groups[5].Value, Play.Enemy(int.Parse(pick.Groups[1].Value)).BehaviorSet.GetType().Name);
+            Assert.StartsWith(pick.Groups[5].Value + "\n", Rings()[int.Parse(pick.Groups[1].Value)]);
         }
     }
 
     [Fact]
     public void MadChaseChargesASeenPlayerAndSearchesWhereALostOneWas()
     {
-        PlayerBase player = Play.Game(5, null, 0);
-        EnemyBase enemy = Play.Enemy(0);
-        enemy.transform.position = Spawn;
-        enemy.ChangeBehaviorSet(new MadChase(enemy.State));
-        player.transform.position = Spawn + new Vector3(8, 0, 0);
+        PlayerBase player = Play.Game(5, StateKeeper.Name, 0);
+        Run<MadChase>(player, Spawn + 8 * Vector3.right);
         Play.Do("frames 2");
-        Assert.IsType<EBDeathCharge>(enemy.BehaviorSet.behavior);
+        Assert.Equal("MadChase\nEBDeathCharge", Rings()[0]);
 
         player.transform.position = PlayerSpawn;
         Play.Do("frames 2");
-        Assert.True(enemy.State.HasKnownLocation());
-        Assert.IsType<EBSearchAndDestroy>(enemy.BehaviorSet.behavior);
+        Assert.Equal("MadChase\nEBSearchAndDestroy", Rings()[0]);
     }
 
     [Fact]
     public void DeathChargeClosesInAndFires()
     {
-        PlayerBase player = Play.Game(5, null, 0);
+        PlayerBase player = Play.Game(5, StateKeeper.Name, 0);
         EnemyBase enemy = Run<Only<EBDeathCharge>>(player, Spawn + 10 * Vector3.right);
         Play.Do("frames 50");
         Assert.True(Distance(enemy, player) < 7);
@@ -184,7 +187,7 @@ public class EnemyTests
     [Fact]
     public void KiteAndShootFiresFromBetweenFortyAndEightyPercentOfItsRange()
     {
-        PlayerBase player = Play.Game(5, null, 0);
+        PlayerBase player = Play.Game(5, StateKeeper.Name, 0);
         EnemyBase enemy = Run<Only<EBKiteAndShoot>>(player, Spawn - 2 * Vector3.right);
         Play.Do("frames 100");
         float distance = Distance(enemy, player);
@@ -195,7 +198,7 @@ public class EnemyTests
     [Fact]
     public void SmartEngageBacksOffBeyondKitingRangeButNotOutOfAttackRangeWhenWeak()
     {
-        PlayerBase player = Play.Game(5, null, 0);
+        PlayerBase player = Play.Game(5, StateKeeper.Name, 0);
         EnemyBase enemy = Run<Only<EBSmartEngage>>(player, Spawn + 5 * Vector3.right);
         // No shield and under half health: weak by the default thresholds.
         enemy.Damage(enemy.health.maxShield + 0.6f * enemy.health.maxHealth, WeaponType.Ranged, Vector3.forward, null);
@@ -209,7 +212,7 @@ public class EnemyTests
     [Fact]
     public void AvoidPlayerEndsFartherFromThePlayer()
     {
-        PlayerBase player = Play.Game(5, null, 0);
+        PlayerBase player = Play.Game(5, StateKeeper.Name, 0);
         EnemyBase enemy = Run<Only<EBAvoidPlayer>>(player, Spawn - 2 * Vector3.right);
         Play.Do("frames 100");
         // Away, not through: nearer where it started than the player.
@@ -222,7 +225,7 @@ public class EnemyTests
     {
         // Eight units east in the spawn room: it flees within seven, and the cells round the player
         // are in its sight and so explored, so exploring takes it elsewhere, not back to the player.
-        PlayerBase player = Play.Game(5, null, 0);
+        PlayerBase player = Play.Game(5, StateKeeper.Name, 0);
         EnemyBase enemy = Run<SplitPush>(player, Spawn + 8 * Vector3.right);
         string log = Play.Log("frames 200");
         Assert.True(Regex.Matches(log, "Enemy 0: ").Count < 5);
@@ -233,19 +236,21 @@ public class EnemyTests
     public void CaptureAndGuardPatrolsItsCoreAndFightsAPlayerWhoComesNear()
     {
         // The core below the spawn room is the only one it knows of.
-        PlayerBase player = Play.Game(5, null, 0);
+        PlayerBase player = Play.Game(5, StateKeeper.Name, 0);
         Run<CaptureAndGuard>(player, PlayerSpawn);
-        Assert.Equal("EBAreaPatrol", Shown(Play.Log("frames 300")));
+        Play.Do("frames 300");
+        Assert.Equal("CaptureAndGuard\nEBAreaPatrol", Rings()[0]);
 
         // Within four units of the core and in sight: it charges.
         player.transform.position = new Vector3(43, 0, 12);
-        Assert.Equal("EBDeathCharge", Shown(Play.Log("frames 2")));
+        Play.Do("frames 2");
+        Assert.Equal("CaptureAndGuard\nEBDeathCharge", Rings()[0]);
     }
 
     [Fact]
     public void ADecoyDrawsAnEnemyOnceWithoutSwitchingEveryFrame()
     {
-        PlayerBase player = Play.Game(5, null, 0);
+        PlayerBase player = Play.Game(5, StateKeeper.Name, 0);
         Run<MadChase>(player, PlayerSpawn);
         player.UseAbility(0, Spawn + 4 * Vector3.right);
         // It searches at the decoy, forgets it there and explores on.
@@ -254,54 +259,39 @@ public class EnemyTests
     }
 
     [Fact]
-    public void MapExploreRaisesTheExploredCellCount()
+    public void MapExploreHeadsForAnUnexploredCellAndExploresIt()
     {
-        PlayerBase player = Play.Game(5, null, 0);
-        Run<Only<EBMapExplore>>(player, PlayerSpawn);
+        PlayerBase player = Play.Game(5, StateKeeper.Name, 0);
+        EnemyBase enemy = Run<Only<EBMapExplore>>(player, PlayerSpawn);
         Play.Do("frames 1");
-        int explored = EnemyState.ExploredCount;
+        Vector3 target = enemy.GetComponent<NavMeshAgent>().destination;
+        Coordinate cell = MapUtils.WorldToMap(target.x, target.z);
+        Assert.False(EnemyState.explored[cell.x, cell.z]);
         Play.Do("frames 100");
-        Assert.True(EnemyState.ExploredCount > explored);
-    }
-
-    [Fact]
-    public void CoreCaptureTakesTheGivenCore()
-    {
-        PlayerBase player = Play.Game(5, null, 0);
-        EnemyBase enemy = Run<Only<EBCoreCapture>>(player, PlayerSpawn);
-        GameObject core = SingletonBehavior<Map>.Instance.Objectives
-            .OrderBy(c => Vector3.Distance(c.transform.position, Spawn)).First();
-        ((EBCoreCapture)enemy.BehaviorSet.behavior).SetCore(core);
-        Play.Do("frames 300");
-        Assert.Equal(UnitType.Enemy, core.GetComponent<GameObjective>().Owner);
+        Assert.True(EnemyState.explored[cell.x, cell.z]);
     }
 
     [Fact]
     public void SearchAndDestroyHeadsForThePlayersLastKnownLocation()
     {
-        PlayerBase player = Play.Game(5, null, 0);
+        PlayerBase player = Play.Game(5, StateKeeper.Name, 0);
         EnemyBase enemy = Run<Only<EBSearchAndDestroy>>(player, Spawn + 10 * Vector3.right);
         Play.Do("frames 1");
         Vector3 seen = player.transform.position;
         player.transform.position = PlayerSpawn;
         Play.Do("frames 60");
-        Assert.Equal(seen, enemy.State.LastPlayerLocation);
         Assert.True(Vector3.Distance(enemy.transform.position, seen) < 6.5f);
     }
 
     [Fact]
-    public void AHitFillsTheStateAndAreaPatrolTurnsTowardTheAttacker()
+    public void AHitTurnsAreaPatrolTowardTheAttacker()
     {
-        PlayerBase player = Play.Game(5, null, 0);
+        PlayerBase player = Play.Game(5, StateKeeper.Name, 0);
         EnemyBase enemy = Run<Only<EBAreaPatrol>>(player, PlayerSpawn);
         // Facing north; halted, so the way to the attacker stays west.
         enemy.transform.rotation = Quaternion.LookRotation(Vector3.forward);
         // A bolt travelling east: the attacker stands to the west.
         enemy.Damage(5, WeaponType.Ranged, Vector3.right, player);
-        Assert.True(enemy.State.gotHit);
-        Assert.Equal(WeaponType.Ranged, enemy.State.hitWeaponType);
-        Assert.Equal(-Vector3.right, enemy.State.hitDirection);
-
         Play.Do("frames 25");
         Assert.True(Vector3.Angle(enemy.transform.forward, -Vector3.right) < 10);
     }

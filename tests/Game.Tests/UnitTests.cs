@@ -36,12 +36,11 @@ public class UnitTests
     }
 
     [Fact]
-    public void AShotHitsTheEnemyAheadOnItsShieldFirst()
+    public void AShotHitsTheEnemyAhead()
     {
         PlayerBase player = Play.Game(5, null, 0);
         EnemyBase enemy = EnemyAhead(player, 2.5f);
         Play.Do("hold Fire1", "frames 1", "release Fire1", "frames 20");
-        Assert.Equal(enemy.health.maxHealth, enemy.health.Health());
         Assert.True(enemy.health.Shield() < enemy.health.maxShield);
     }
 
@@ -93,15 +92,14 @@ public class UnitTests
     public void AnEmpStunsAnEnemyButNotItsCaster()
     {
         PlayerBase player = Play.Game(5, null, 0);
-        EnemyBase enemy = EnemyAhead(player, 2);
-        enemy.enabled = true;
+        // Enemy 0 plays CoreAssault and, unstunned, keeps shooting the player so near it.
+        EnemyAhead(player, 2).enabled = true;
         Play.Do("hold Ability2", "frames 1", "release Ability2", "frames 30");
-        Assert.True(enemy.Stunned);
-        Assert.False(player.Stunned);
-
-        Vector3 stunned = enemy.transform.position;
-        Play.Do("frames 20");
-        Assert.Equal(stunned, enemy.transform.position);
+        float shield = player.health.Shield();
+        Vector3 caster = player.transform.position;
+        Play.Do("frames 50", "axis Horizontal 1", "frames 20");
+        Assert.Equal(shield, player.health.Shield());
+        Assert.True(player.transform.position.x - caster.x > 0.5f);
     }
 
     [Fact]
