@@ -6,13 +6,11 @@ using UnityEngine;
 /// </summary>
 public class EBKiteAndShoot : EnemyBehavior {
 
-    private const float nearFactor = 0.4f, farFactor = 0.8f;
+    protected const float nearFactor = 0.4f, farFactor = 0.8f;
 
     bool backingOff;
 
     public EBKiteAndShoot(EnemyState state) : base(state) { }
-
-    public override int Priority { get { return 3; } }
 
     public override void Think() {
         base.Think();

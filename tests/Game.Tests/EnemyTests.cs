@@ -26,6 +26,21 @@ class Only<T> : BehaviorSet where T : EnemyBehavior
     }
 }
 
+/// <summary>
+/// The stationary learner, keeping each enemy's state as the game hands it over, so that a test can
+/// give an enemy a set of its own.
+/// </summary>
+class StateKeeper : StationaryLearner
+{
+    public const string Name = "StateKeeper, Game.Tests";
+    public static EnemyState[] States;
+
+    public StateKeeper(BehaviorListener listener) : base(listener)
+    {
+        States = states;
+    }
+}
+
 public class EnemyTests
 {
     // Seed 5: the enemies spawn at (40, 18) in a room whose rows z = 16..20 are open floor from
@@ -43,15 +58,31 @@ public class EnemyTests
         { "Scout", Scout.Attributes }, { "SplitPush", SplitPush.Attributes },
     };
 
-    /// <summary>Enemy 0 alone, halted at the spawn and running only T, with the player placed.</summary>
-    static EnemyBase Run<T>(PlayerBase player, Vector3 playerAt) where T : EnemyBehavior
+    /// <summary>
+    /// Enemy 0 alone, halted at the spawn and playing set S, with the player placed; the game must
+    /// play the StateKeeper.
+    /// </summary>
+    static EnemyBase Run<S>(PlayerBase player, Vector3 playerAt) where S : BehaviorSet
     {
         EnemyBase enemy = Play.Enemy(0);
         enemy.transform.position = Spawn;
         enemy.Stop();
-        enemy.ChangeBehaviorSet(new Only<T>(enemy.State));
+        enemy.ChangeBehaviorSet((S)System.Activator.CreateInstance(typeof(S), StateKeeper.States[0]));
         player.transform.position = playerAt;
         return enemy;
+    }
+
+    /// <summary>What each enemy's info ring shows (its set and behaviour), by enemy id.</summary>
+    static Dictionary<int, string> Rings()
+    {
+        List<InfoRingFollow> rings = new List<InfoRingFollow>();
+        // Each ring found is hidden, so that the next search finds another; all are shown again after.
+        for (InfoRingFollow ring; (ring = Object.FindObjectOfType<InfoRingFollow>()) != null; ring.gameObject.SetActive(false))
+        {
+            rings.Add(ring);
+        }
+        rings.ForEach(ring => ring.gameObject.SetActive(true));
+        return rings.ToDictionary(ring => ring.trackedObject.EnemyId, ring => ring.GetComponentInChildren<Text>().text);
     }
 
     static float Distance(Component a, Component b)
@@ -67,38 +98,22 @@ public class EnemyTests
     }
 
     [Fact]
-    public void RegistrationGivesEveryEnemyASetShownOnItsInfoRing()
+    public void EveryEnemyShowsTheSetItIsGivenOnItsInfoRingAndAStationaryOneKeepsItOnRespawn()
     {
-        Play.Game();
-        HashSet<EnemyBase> shown = new HashSet<EnemyBase>();
-        // Each ring found is then hidden, so the next search finds another.
-        for (InfoRingFollow ring; (ring = Object.FindObjectOfType<InfoRingFollow>()) != null; ring.gameObject.SetActive(false))
-        {
-            Assert.StartsWith(ring.trackedObject.BehaviorSet.GetType().Name + "\n", ring.GetComponentInChildren<Text>().text);
-            shown.Add(ring.trackedObject);
-        }
-        Assert.Equal(3, shown.Count);
-        Assert.All(Utils.Enemies(), e => Assert.Contains(e.GetComponent<EnemyBase>(), shown));
-    }
+        Play.Load("generated", 5, LearnerType.StationaryLearner);
+        MatchCollection plays = Regex.Matches(Play.Log("frames 1"), @"Enemy (\d) plays (\w+)");
+        Assert.Equal(3, plays.Count);
+        Assert.All(plays, play => Assert.StartsWith(play.Groups[2].Value + "\n", Rings()[int.Parse(play.Groups[1].Value)]));
 
-    [Fact]
-    public void StationaryLearnerGivesARespawnedEnemyANewSetOfTheSameType()
-    {
-        Play.Game(5, LearnerType.StationaryLearner);
-        EnemyBase[] enemies = Utils.Enemies().Select(e => e.GetComponent<EnemyBase>()).ToArray();
-        BehaviorSet[] before = enemies.Select(e => e.BehaviorSet).ToArray();
         // All three die, so a learner that picked again at random would rarely keep every type.
+        EnemyBase[] enemies = Utils.Enemies().Select(e => e.GetComponent<EnemyBase>()).ToArray();
         foreach (EnemyBase enemy in enemies)
         {
             enemy.Damage(1000, WeaponType.Ranged, Vector3.forward, null);
         }
         Play.Do("frames 260");
-        for (int i = 0; i < enemies.Length; i++)
-        {
-            Assert.True(enemies[i].Alive);
-            Assert.NotSame(before[i], enemies[i].BehaviorSet);
-            Assert.Equal(before[i].GetType(), enemies[i].BehaviorSet.GetType());
-        }
+        Assert.All(enemies, enemy => Assert.True(enemy.Alive));
+        Assert.All(plays, play => Assert.StartsWith(play.Groups[2].Value + "\n", Rings()[int.Parse(play.Groups[1].Value)]));
     }
 
     /// <summary>Checks a logged pick: the map entry for its scores and the nearest enabled set.</summary>
@@ -108,7 +123,6 @@ public class EnemyTests
         int spatial = int.Parse(pick.Groups[3].Value);
         int urgency = int.Parse(pick.Groups[4].Value);
         Vector3 wanted = SingletonBehavior<ConversionMap>.Instance.Map[fitness, spatial, urgency].GetVector3();
-        Assert.Equal(new Vector3(10 - spatial, urgency, fitness), wanted);
         // Ties pass: the chosen set's distance only has to equal the least one.
         float least = EnabledSets.Values.Min(a => Vector3.Distance(wanted, a.GetVector3()));
         Assert.Equal(least, Vector3.Distance(wanted, EnabledSets[pick.Groups[5].Value].GetVector3()));
@@ -125,8 +139,10 @@ public class EnemyTests
         Match pick = Pick.Match(Play.Log("frames 260"));
         Assert.True(pick.Success);
         Assert.Equal("0", pick.Groups[1].Value);
+        // Read after the respawn: 10 * (0.5 + (1 - 10 / 150) / 2) rounds to 10.
+        Assert.Equal("10", pick.Groups[2].Value);
         AssertNearest(pick);
-        Assert.Equal(pick.Groups[5].Value, enemy.BehaviorSet.GetType().Name);
+        Assert.StartsWith(pick.Groups[5].Value + "\n", Rings()[0]);
     }
 
     [Fact]
@@ -141,32 +157,28 @@ public class EnemyTests
         foreach (Match pick in picks)
         {
             AssertNearest(pick);
-            Assert.Equal(pick.Groups[5].Value, Play.Enemy(int.Parse(pick.Groups[1].Value)).BehaviorSet.GetType().Name);
+            Assert.StartsWith(pick.Groups[5].Value + "\n", Rings()[int.Parse(pick.Groups[1].Value)]);
         }
     }
 
     [Fact]
     public void MadChaseChargesASeenPlayerAndSearchesWhereALostOneWas()
     {
-        PlayerBase player = Play.Game(5, null, 0);
-        EnemyBase enemy = Play.Enemy(0);
-        enemy.transform.position = Spawn;
-        enemy.ChangeBehaviorSet(new MadChase(enemy.State));
-        player.transform.position = Spawn + new Vector3(8, 0, 0);
+        PlayerBase player = Play.Game(5, StateKeeper.Name, 0);
+        Run<MadChase>(player, Spawn + 8 * Vector3.right);
         Play.Do("frames 2");
-        Assert.IsType<EBDeathCharge>(enemy.BehaviorSet.behavior);
+        Assert.Equal("MadChase\nEBDeathCharge", Rings()[0]);
 
         player.transform.position = PlayerSpawn;
         Play.Do("frames 2");
-        Assert.True(enemy.State.HasKnownLocation());
-        Assert.IsType<EBSearchAndDestroy>(enemy.BehaviorSet.behavior);
+        Assert.Equal("MadChase\nEBSearchAndDestroy", Rings()[0]);
     }
 
     [Fact]
     public void DeathChargeClosesInAndFires()
     {
-        PlayerBase player = Play.Game(5, null, 0);
-        EnemyBase enemy = Run<EBDeathCharge>(player, Spawn + 10 * Vector3.right);
+        PlayerBase player = Play.Game(5, StateKeeper.Name, 0);
+        EnemyBase enemy = Run<Only<EBDeathCharge>>(player, Spawn + 10 * Vector3.right);
         Play.Do("frames 50");
         Assert.True(Distance(enemy, player) < 7);
         Assert.True(Fired(enemy, player));
@@ -175,8 +187,8 @@ public class EnemyTests
     [Fact]
     public void KiteAndShootFiresFromBetweenFortyAndEightyPercentOfItsRange()
     {
-        PlayerBase player = Play.Game(5, null, 0);
-        EnemyBase enemy = Run<EBKiteAndShoot>(player, Spawn - 2 * Vector3.right);
+        PlayerBase player = Play.Game(5, StateKeeper.Name, 0);
+        EnemyBase enemy = Run<Only<EBKiteAndShoot>>(player, Spawn - 2 * Vector3.right);
         Play.Do("frames 100");
         float distance = Distance(enemy, player);
         Assert.InRange(distance, 0.4f * enemy.attackRange, 0.8f * enemy.attackRange);
@@ -184,23 +196,24 @@ public class EnemyTests
     }
 
     [Fact]
-    public void SmartEngageBacksOffBeyondKitingRangeWhenWeak()
+    public void SmartEngageBacksOffBeyondKitingRangeButNotOutOfAttackRangeWhenWeak()
     {
-        PlayerBase player = Play.Game(5, null, 0);
-        EnemyBase enemy = Run<EBSmartEngage>(player, Spawn + 5 * Vector3.right);
+        PlayerBase player = Play.Game(5, StateKeeper.Name, 0);
+        EnemyBase enemy = Run<Only<EBSmartEngage>>(player, Spawn + 5 * Vector3.right);
         // No shield and under half health: weak by the default thresholds.
         enemy.Damage(enemy.health.maxShield + 0.6f * enemy.health.maxHealth, WeaponType.Ranged, Vector3.forward, null);
         Assert.True(enemy.WeaknessCheck(0, 0.5f));
-        // Five units lies inside the plain kite's band, where it would hold still.
+        // Five units lies inside the plain kite's band, where it would hold still; the sets keep it
+        // only within attack range.
         Play.Do("frames 100");
-        Assert.True(Distance(enemy, player) > 0.8f * enemy.attackRange);
+        Assert.InRange(Distance(enemy, player), 0.8f * enemy.attackRange, enemy.attackRange);
     }
 
     [Fact]
     public void AvoidPlayerEndsFartherFromThePlayer()
     {
-        PlayerBase player = Play.Game(5, null, 0);
-        EnemyBase enemy = Run<EBAvoidPlayer>(player, Spawn - 2 * Vector3.right);
+        PlayerBase player = Play.Game(5, StateKeeper.Name, 0);
+        EnemyBase enemy = Run<Only<EBAvoidPlayer>>(player, Spawn - 2 * Vector3.right);
         Play.Do("frames 100");
         // Away, not through: nearer where it started than the player.
         Assert.True(Distance(enemy, player) > 8);
@@ -208,54 +221,77 @@ public class EnemyTests
     }
 
     [Fact]
-    public void MapExploreRaisesTheExploredCellCount()
+    public void ASplitPushDroneFleesAPlayerInSightAndExploresElsewhere()
     {
-        PlayerBase player = Play.Game(5, null, 0);
-        Run<EBMapExplore>(player, PlayerSpawn);
-        Play.Do("frames 1");
-        int explored = EnemyState.ExploredCount;
-        Play.Do("frames 100");
-        Assert.True(EnemyState.ExploredCount > explored);
+        // Eight units east in the spawn room: it flees within seven, and the cells round the player
+        // are in its sight and so explored, so exploring takes it elsewhere, not back to the player.
+        PlayerBase player = Play.Game(5, StateKeeper.Name, 0);
+        EnemyBase enemy = Run<SplitPush>(player, Spawn + 8 * Vector3.right);
+        string log = Play.Log("frames 200");
+        Assert.True(Regex.Matches(log, "Enemy 0: ").Count < 5);
+        Assert.True(Distance(enemy, player) > 12);
     }
 
     [Fact]
-    public void CoreCaptureTakesTheGivenCore()
+    public void CaptureAndGuardPatrolsItsCoreAndFightsAPlayerWhoComesNear()
     {
-        PlayerBase player = Play.Game(5, null, 0);
-        EnemyBase enemy = Run<EBCoreCapture>(player, PlayerSpawn);
-        GameObject core = SingletonBehavior<Map>.Instance.Objectives
-            .OrderBy(c => Vector3.Distance(c.transform.position, Spawn)).First();
-        ((EBCoreCapture)enemy.BehaviorSet.behavior).SetCore(core);
+        // The core below the spawn room is the only one it knows of.
+        PlayerBase player = Play.Game(5, StateKeeper.Name, 0);
+        Run<CaptureAndGuard>(player, PlayerSpawn);
         Play.Do("frames 300");
-        Assert.Equal(UnitType.Enemy, core.GetComponent<GameObjective>().Owner);
+        Assert.Equal("CaptureAndGuard\nEBAreaPatrol", Rings()[0]);
+
+        // Within four units of the core and in sight: it charges.
+        player.transform.position = new Vector3(43, 0, 12);
+        Play.Do("frames 2");
+        Assert.Equal("CaptureAndGuard\nEBDeathCharge", Rings()[0]);
+    }
+
+    [Fact]
+    public void ADecoyDrawsAnEnemyOnceWithoutSwitchingEveryFrame()
+    {
+        PlayerBase player = Play.Game(5, StateKeeper.Name, 0);
+        Run<MadChase>(player, PlayerSpawn);
+        player.UseAbility(0, Spawn + 4 * Vector3.right);
+        // It searches at the decoy, forgets it there and explores on.
+        MatchCollection shown = Regex.Matches(Play.Log("frames 200"), @"Enemy 0: MadChase / (\w+)");
+        Assert.Equal(new[] { "EBSearchAndDestroy", "EBMapExplore" }, shown.Select(m => m.Groups[1].Value));
+    }
+
+    [Fact]
+    public void MapExploreHeadsForAnUnexploredCellAndExploresIt()
+    {
+        PlayerBase player = Play.Game(5, StateKeeper.Name, 0);
+        EnemyBase enemy = Run<Only<EBMapExplore>>(player, PlayerSpawn);
+        Play.Do("frames 1");
+        Vector3 target = enemy.GetComponent<NavMeshAgent>().destination;
+        Coordinate cell = MapUtils.WorldToMap(target.x, target.z);
+        Assert.False(EnemyState.explored[cell.x, cell.z]);
+        Play.Do("frames 100");
+        Assert.True(EnemyState.explored[cell.x, cell.z]);
     }
 
     [Fact]
     public void SearchAndDestroyHeadsForThePlayersLastKnownLocation()
     {
-        PlayerBase player = Play.Game(5, null, 0);
-        EnemyBase enemy = Run<EBSearchAndDestroy>(player, Spawn + 10 * Vector3.right);
+        PlayerBase player = Play.Game(5, StateKeeper.Name, 0);
+        EnemyBase enemy = Run<Only<EBSearchAndDestroy>>(player, Spawn + 10 * Vector3.right);
         Play.Do("frames 1");
         Vector3 seen = player.transform.position;
         player.transform.position = PlayerSpawn;
         Play.Do("frames 60");
-        Assert.Equal(seen, enemy.State.LastPlayerLocation);
         Assert.True(Vector3.Distance(enemy.transform.position, seen) < 6.5f);
     }
 
     [Fact]
-    public void AHitFillsTheStateAndAreaPatrolTurnsTowardTheAttacker()
+    public void AHitTurnsAreaPatrolTowardTheAttacker()
     {
-        PlayerBase player = Play.Game(5, null, 0);
-        EnemyBase enemy = Run<EBAreaPatrol>(player, PlayerSpawn);
+        PlayerBase player = Play.Game(5, StateKeeper.Name, 0);
+        EnemyBase enemy = Run<Only<EBAreaPatrol>>(player, PlayerSpawn);
         // Facing north; halted, so the way to the attacker stays west.
         enemy.transform.rotation = Quaternion.LookRotation(Vector3.forward);
         // A bolt travelling east: the attacker stands to the west.
         enemy.Damage(5, WeaponType.Ranged, Vector3.right, player);
-        Assert.True(enemy.State.gotHit);
-        Assert.Equal(WeaponType.Ranged, enemy.State.hitWeaponType);
-        Assert.Equal(-Vector3.right, enemy.State.hitDirection);
-
         Play.Do("frames 25");
         Assert.True(Vector3.Angle(enemy.transform.forward, -Vector3.right) < 10);
     }

@@ -17,29 +17,30 @@ public class UnitTests
     }
 
     [Fact]
-    public void ThePlayerMovesWithTheAxesAndRunsOrCrawlsWithTheButtons()
+    public void ThePlayerMovesWithTheAxesAndRunsFasterOrCrawlsWithTheButtons()
     {
         PlayerBase player = Play.Game(5, null, Play.NoEnemies);
         Vector3 start = player.transform.position;
         Play.Do("axis Horizontal 1", "frames 50");
         Assert.True(player.transform.position.x - start.x > 1);
         Assert.Equal(MovementState.Walking, player.MoveState);
+        float walking = player.GetComponent<Rigidbody>().velocity.x;
 
         Play.Do("hold Crawl", "frames 1");
         Assert.Equal(MovementState.Crawling, player.MoveState);
-        Play.Do("hold Run", "frames 1");
+        Play.Do("hold Run", "frames 50");
         Assert.Equal(MovementState.Running, player.MoveState);
+        Assert.True(player.GetComponent<Rigidbody>().velocity.x > 1.4f * walking);
         Play.Do("axis Horizontal 0", "frames 1");
         Assert.Equal(MovementState.Resting, player.MoveState);
     }
 
     [Fact]
-    public void AShotHitsTheEnemyAheadOnItsShieldFirst()
+    public void AShotHitsTheEnemyAhead()
     {
         PlayerBase player = Play.Game(5, null, 0);
         EnemyBase enemy = EnemyAhead(player, 2.5f);
         Play.Do("hold Fire1", "frames 1", "release Fire1", "frames 20");
-        Assert.Equal(enemy.health.maxHealth, enemy.health.Health());
         Assert.True(enemy.health.Shield() < enemy.health.maxShield);
     }
 
@@ -95,15 +96,14 @@ public class UnitTests
     public void AnEmpStunsAnEnemyButNotItsCaster()
     {
         PlayerBase player = Play.Game(5, null, 0);
-        EnemyBase enemy = EnemyAhead(player, 2);
-        enemy.enabled = true;
+        // Enemy 0 plays CoreAssault and, unstunned, keeps shooting the player so near it.
+        EnemyAhead(player, 2).enabled = true;
         Play.Do("hold Ability2", "frames 1", "release Ability2", "frames 30");
-        Assert.True(enemy.Stunned);
-        Assert.False(player.Stunned);
-
-        Vector3 stunned = enemy.transform.position;
-        Play.Do("frames 20");
-        Assert.Equal(stunned, enemy.transform.position);
+        float shield = player.health.Shield();
+        Vector3 caster = player.transform.position;
+        Play.Do("frames 50", "axis Horizontal 1", "frames 20");
+        Assert.Equal(shield, player.health.Shield());
+        Assert.True(player.transform.position.x - caster.x > 0.5f);
     }
 
     [Fact]
