@@ -223,10 +223,10 @@ public class EnemyTests
     [Fact]
     public void ASplitPushDroneFleesAPlayerInSightAndExploresElsewhere()
     {
-        // Eight units east in the spawn room: it flees within seven, and the cells round the player
-        // are in its sight and so explored, so exploring takes it elsewhere, not back to the player.
+        // Eleven units south-west in the spawn room: it flees within seven, and the cells round the
+        // player are in its sight and so explored, so exploring takes it elsewhere, not back to the player.
         PlayerBase player = Play.Game(5, StateKeeper.Name, 0);
-        EnemyBase enemy = Run<SplitPush>(player, Spawn + 8 * Vector3.right);
+        EnemyBase enemy = Run<SplitPush>(player, Spawn + new Vector3(-10, 0, -4));
         string log = Play.Log("frames 200");
         Assert.True(Regex.Matches(log, "Enemy 0: ").Count < 5);
         Assert.True(Distance(enemy, player) > 12);

@@ -23,12 +23,13 @@ public class PhysicsTests
     {
         // Seed 5: walls lie on the straight way from the enemies' spawn (40, 18) to core 1 at (8, 12), in
         // the west room; the player waits out of sight in the north room.
-        PlayerBase player = Play.Game(5, null, 0);
+        PlayerBase player = Play.Game(5, StateKeeper.Name, 0);
         player.transform.position = new Vector3(46, 0, 46);
         EnemyBase enemy = Play.Enemy(0);
-        enemy.ChangeBehaviorSet(new Only<EBCoreCapture>(enemy.State));
+        Only<EBCoreCapture> set = new Only<EBCoreCapture>(StateKeeper.States[0]);
+        enemy.ChangeBehaviorSet(set);
         GameObjective core = SingletonBehavior<Map>.Instance.Objectives[1].GetComponent<GameObjective>();
-        ((EBCoreCapture)enemy.BehaviorSet.behavior).SetCore(core.gameObject);
+        ((EBCoreCapture)set.behavior).SetCore(core.gameObject);
         for (int i = 0; i < 700 && core.Owner != UnitType.Enemy; i++)
         {
             Play.Do("frames 1");

@@ -21,14 +21,15 @@ public class UnitTests
     {
         PlayerBase player = Play.Game(5, null, Play.NoEnemies);
         Vector3 start = player.transform.position;
-        Play.Do("axis Horizontal 1", "frames 50");
+        // Seed 5: a wall stands 8.5 units east of the spawn.
+        Play.Do("axis Horizontal 1", "frames 25");
         Assert.True(player.transform.position.x - start.x > 1);
         Assert.Equal(MovementState.Walking, player.MoveState);
         float walking = player.GetComponent<Rigidbody>().velocity.x;
 
         Play.Do("hold Crawl", "frames 1");
         Assert.Equal(MovementState.Crawling, player.MoveState);
-        Play.Do("hold Run", "frames 50");
+        Play.Do("hold Run", "frames 25");
         Assert.Equal(MovementState.Running, player.MoveState);
         Assert.True(player.GetComponent<Rigidbody>().velocity.x > 1.4f * walking);
         Play.Do("axis Horizontal 0", "frames 1");
