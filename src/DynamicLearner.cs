@@ -21,7 +21,10 @@ public class DynamicLearner : Learner {
     }
 
     public override void Timeout() {
-        for (int id = 0; id < states.Length && !gameOver; id++) {
+        if (gameOver) {
+            return;
+        }
+        for (int id = 0; id < states.Length; id++) {
             if (states[id] == null) {
                 continue;
             }
