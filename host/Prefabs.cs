@@ -74,7 +74,8 @@ namespace Host
             unit.sightRange = 12;
             unit.attackRange = 8;
             unit.infoRingPrefab = InfoRing();
-            // Moved by its agent, not by forces; as a non-kinematic body it is kept out of walls and other drones.
+            // Moved by its agent, not by forces; the agent's path keeps it out of walls, and it passes other drones.
+            enemy.GetComponent<Rigidbody>().isKinematic = true;
             enemy.AddComponent<NavMeshAgent>().stoppingDistance = 0.5f;
 
             GameObject weapons = Build.Child(enemy, "Weapons", new Vector3(0, 0, 0.7f));

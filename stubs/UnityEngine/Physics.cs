@@ -439,10 +439,11 @@ namespace UnityEngine
     /// it turns to face its way when updateRotation is set. Paths are planned at once (none is pending) on
     /// a grid of nodes half a unit apart over the scene's static colliders, eight ways, not cutting
     /// corners: a node is blocked where the agent, radius wide and at its height, would meet an enabled
-    /// non-trigger collider without a non-kinematic body (one with a NavMeshObstacle only while that is
-    /// enabled). The path runs from the free node nearest the agent to the destination, or to the free node
-    /// nearest it when that lies half a unit or more away (a destination that can't be reached: to the
-    /// reachable node nearest it); with no path (no free node near either end) the agent stays put.</summary>
+    /// non-trigger collider without a non-kinematic body or an agent (one with a NavMeshObstacle only while
+    /// that is enabled); agents pass one another. The path runs from the free node nearest the agent to the
+    /// destination, or to the free node nearest it when that lies half a unit or more away (a destination
+    /// that can't be reached: to the reachable node nearest it); with no path (no free node near either end)
+    /// the agent stays put.</summary>
     public class NavMeshAgent : Behaviour
     {
         const float arrived = 1e-3f, spacing = 0.5f;
@@ -614,13 +615,13 @@ namespace UnityEngine
         }
 
         /// <summary>The blocked nodes for this agent at height y: the static colliders' (those with no
-        /// rigidbody and no NavMeshObstacle), then the other blocking colliders'.</summary>
+        /// rigidbody and no NavMeshObstacle), then the other blocking colliders' (agents' aside).</summary>
         bool[,] Blocked(float y)
         {
             List<Collider> statics = new List<Collider>(), others = new List<Collider>();
             foreach (Collider c in Engine.colliders)
             {
-                if (!c.Active || c.isTrigger) continue;
+                if (!c.Active || c.isTrigger || c.GetComponent<NavMeshAgent>() != null) continue;
                 Rigidbody body = c.attachedRigidbody;
                 NavMeshObstacle obstacle = c.GetComponent<NavMeshObstacle>();
                 if (body == null && obstacle == null) statics.Add(c);
