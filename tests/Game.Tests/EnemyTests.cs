@@ -62,10 +62,10 @@ public class EnemyTests
     /// Enemy 0 alone, halted at the spawn and playing set S, with the player placed; the game must
     /// play the StateKeeper.
     /// </summary>
-    static EnemyBase Run<S>(PlayerBase player, Vector3 playerAt) where S : BehaviorSet
+    static EnemyBase Run<S>(PlayerBase player, Vector3 playerAt, Vector3? enemyAt = null) where S : BehaviorSet
     {
         EnemyBase enemy = Play.Enemy(0);
-        enemy.transform.position = Spawn;
+        enemy.transform.position = enemyAt ?? Spawn;
         enemy.Stop();
         enemy.ChangeBehaviorSet((S)System.Activator.CreateInstance(typeof(S), StateKeeper.States[0]));
         player.transform.position = playerAt;
@@ -83,6 +83,18 @@ public class EnemyTests
         }
         rings.ForEach(ring => ring.gameObject.SetActive(true));
         return rings.ToDictionary(ring => ring.trackedObject.EnemyId, ring => ring.GetComponentInChildren<Text>().text);
+    }
+
+    /// <summary>Every cell explored but those the filter picks.</summary>
+    static void ExploredAllBut(System.Func<int, int, bool> unexplored)
+    {
+        for (int x = 0; x < EnemyState.explored.GetLength(0); x++)
+        {
+            for (int z = 0; z < EnemyState.explored.GetLength(1); z++)
+            {
+                EnemyState.explored[x, z] = !unexplored(x, z);
+            }
+        }
     }
 
     static float Distance(Component a, Component b)
@@ -269,6 +281,32 @@ public class EnemyTests
         Assert.False(EnemyState.explored[cell.x, cell.z]);
         Play.Do("frames 100");
         Assert.True(EnemyState.explored[cell.x, cell.z]);
+    }
+
+    [Fact]
+    public void MapExploreGoesOnToACellItCanReachInsteadOfANearerWalledOffOne()
+    {
+        // Seed 1: cell (26, 2), 8 units from the drone, is walled off but for a diagonal gap; cell
+        // (19, 10), 14 units off and out of sight, lies up the way north.
+        PlayerBase player = Play.Game(1, StateKeeper.Name, 0);
+        Run<Only<EBMapExplore>>(player, player.transform.position, new Vector3(44.5f, 0, 7.1f));
+        ExploredAllBut((x, z) => (x == 26 && z == 2) || (x == 19 && z == 10));
+        Play.Do("frames 300");
+        Assert.True(EnemyState.explored[19, 10]);
+    }
+
+    [Fact]
+    public void AScoutThatFledThePlayerExploresAwayFromHimNotPastHim()
+    {
+        // Seed 1: the player stands in the corridor that alone leads to the unexplored north rooms; the
+        // Scout starts eight units south of him.
+        PlayerBase player = Play.Game(1, StateKeeper.Name, 0);
+        EnemyBase enemy = Run<Scout>(player, new Vector3(39, 0, 28), new Vector3(40, 0, 20));
+        StateKeeper.States[0].LastPlayerLocation = player.transform.position;
+        ExploredAllBut((x, z) => z >= 19);
+        string log = Play.Log("frames 500");
+        Assert.Equal(new[] { "EBAvoidPlayer", "EBMapExplore" }, Regex.Matches(log, @"Enemy 0: Scout / (\w+)").Select(m => m.Groups[1].Value));
+        Assert.True(Distance(enemy, player) > 12);
     }
 
     [Fact]

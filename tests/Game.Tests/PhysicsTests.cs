@@ -37,4 +37,30 @@ public class PhysicsTests
         }
         Assert.Equal(UnitType.Enemy, core.Owner);
     }
+
+    [Fact]
+    public void ADroneWalkingThroughACapturingOneLeavesItOnTheCoreToTakeIt()
+    {
+        // Seed 5: core 1 at (8, 12) has open floor north and south of it; enemy 0 holds the capture
+        // just north of it, and enemy 1 walks from the north past it to the south.
+        PlayerBase player = Play.Game(5, StateKeeper.Name, 0, 1);
+        player.transform.position = new Vector3(46, 0, 46);
+        GameObject core = SingletonBehavior<Map>.Instance.Objectives[1];
+        EnemyBase capturing = Play.Enemy(0), passing = Play.Enemy(1);
+        capturing.transform.position = core.transform.position + new Vector3(0, 0, 1.4f);
+        capturing.Stop();
+        Only<EBCoreCapture> set = new Only<EBCoreCapture>(StateKeeper.States[0]);
+        capturing.ChangeBehaviorSet(set);
+        ((EBCoreCapture)set.behavior).SetCore(core);
+        passing.transform.position = new Vector3(8, 0, 17);
+        passing.Stop();
+        passing.ChangeBehaviorSet(new Only<EBSearchAndDestroy>(StateKeeper.States[1]));
+        StateKeeper.States[1].LastPlayerLocation = new Vector3(8, 0, 8);
+        Vector3 held = capturing.transform.position;
+        Play.Do("frames 100");
+        Assert.True(passing.transform.position.z < 10);
+        Assert.Equal(held, capturing.transform.position);
+        Play.Do("frames 100");
+        Assert.Equal(UnitType.Enemy, core.GetComponent<GameObjective>().Owner);
+    }
 }
