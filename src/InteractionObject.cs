@@ -30,7 +30,8 @@ public class InteractionObject : MonoBehaviour
     {
         interactable = GetComponent<Interactable>();
         interactions = new HashSet<int>();
-        ring.SetOpacity(0);
+        ringVisible = alwaysShow;
+        ring.SetOpacity(alwaysShow ? 1 : 0);
     }
 
     // Update is called once per frame

@@ -34,6 +34,20 @@ public class GameFlowTests
     }
 
     [Fact]
+    public void ACoreRingThatIsAlwaysShownShowsTheCaptureProgress()
+    {
+        Play.Load("generated", 5);
+        CoreCaptureLogic logic = (CoreCaptureLogic)SingletonBehavior<GameController>.Instance.logic;
+        logic.corePrefab.GetComponent<InteractionObject>().alwaysShow = true;
+        Play.Do("frames 1");
+        GameObjective core = Core(0);
+        Utils.Player().transform.position = core.transform.position;
+        Play.Do("frames 2", "hold Interact", "frames 50");
+        Image progress = core.GetComponent<InteractionObject>().ring.progressImage;
+        Assert.True(progress.enabled && progress.fillAmount > 0.2f);
+    }
+
+    [Fact]
     public void TheGameEndsWhenTimeRunsOutCountsTheGameStopsPickingAndOpensTheReplayScreen()
     {
         // It ends at 29 s (frame 1450), before the learner's timeout at 30 s.
