@@ -198,7 +198,7 @@ public class Minimap : MonoBehaviour
             }
             if (height > maxHeight)
             {
-                scaleFactor *= (float)maxHeight / (float)height;
+                scaleFactor = Mathf.Min(scaleFactor, (float)maxHeight / (float)height);
             }
             width = (int)(scaleFactor * width);
             height = (int)(scaleFactor * height);
@@ -415,7 +415,7 @@ public class Minimap : MonoBehaviour
                     mapDiscovery[x, z] = true;
                     
                     // check whether this area has, for whatever reason, been revealed
-                    if (map.EnemySpawn.Equals(x + 1, z + 1))
+                    if (map.EnemySpawn.Equals(x, z))
                     {
                         UpdateSpawn(map.EnemySpawn, Utils.UnitColor(UnitType.Enemy));
                     }

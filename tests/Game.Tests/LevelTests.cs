@@ -39,4 +39,18 @@ public class LevelTests
         Assert.NotEqual(minimap.undiscoveredTint, cell(ahead, start.z));
         Assert.Equal(minimap.undiscoveredTint, cell(at.x, at.z - minimap.mapDiscoveryDist - 1));
     }
+
+    [Fact]
+    public void TheFullscreenMapShrinksToFitTheScreen()
+    {
+        Play.Load("generated", 7);
+        Minimap minimap = Object.FindObjectOfType<Minimap>();
+        // 44 x 28 cells of 42 pixels: wider and taller than the screen less its margins.
+        minimap.cellSize = 42;
+        Play.Do("frames 1", "hold Map", "frames 1");
+        Rect map = GUI.DrawCalls[1].rect;
+        int maxHeight = Screen.height - 2 * minimap.fullscreenOffset;
+        Assert.InRange(map.height, maxHeight - 1, maxHeight);
+        Assert.True(map.width <= Screen.width - 2 * minimap.fullscreenOffset);
+    }
 }
