@@ -78,6 +78,8 @@ public class TurretBase : UnitBase
     {
         // The timer runs down in every state; each state reads it as its time left.
         time -= Time.deltaTime;
+        // A unit destroyed or disabled inside the trigger gets no trigger exit, so its collider is dropped here.
+        colliders.RemoveAll(c => c == null || !c.enabled || !c.gameObject.activeInHierarchy);
 
         if (state == State.Deactivated)
         {

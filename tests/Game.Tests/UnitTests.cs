@@ -142,8 +142,18 @@ public class UnitTests
     {
         PlayerBase player = Play.Game(5, null, Play.NoEnemies);
         GameObject prefab = SingletonBehavior<Map>.Instance.clutterGen.groundClutterPrefabs[1];
-        Object.Instantiate(prefab, player.transform.position - Vector3.forward * 2.5f, Quaternion.identity);
+        GameObject turret = (GameObject)Object.Instantiate(prefab, player.transform.position - Vector3.forward * 2.5f, Quaternion.identity);
         Play.Do("frames 400");
         Assert.True(player.health.Shield() < player.health.maxShield);
+
+        // A unit disabled inside the range gets no trigger exit; the turret winds down and stays down.
+        GameObject indicator = turret.GetComponent<TurretBase>().rangeIndicator.gameObject;
+        player.gameObject.SetActive(false);
+        Play.Do("frames 500");
+        for (int i = 0; i < 300; i++)
+        {
+            Play.Do("frames 1");
+            Assert.False(indicator.activeSelf);
+        }
     }
 }
