@@ -128,9 +128,8 @@ public class CaptureAndGuard : BehaviorSet {
             }
         }
         else if(!state.CoreCaptured(objective)) { //do not have this core yet. Go to capture
-            if(AssignBehavior(typeof(EBCoreCapture))) {
-                ((EBCoreCapture)behavior).SetCore(objective);
-            }
+            AssignBehavior(typeof(EBCoreCapture));
+            ((EBCoreCapture)behavior).SetCore(objective);
         }
         else if(state.HasKnownLocation() && Vector3.Distance((Vector3)state.LastPlayerLocation, objective.transform.position) < guardRadius) {
             if (state.PlayerDetected()) {
