@@ -25,7 +25,8 @@ public class AbilityDisplay : MonoBehaviour
 
 		for (int i = 0; i < abilities.Length; i++) {
 			Ability ability = AbilityPool.Instance.Ability(abilities[i]);
-			abilityImages [i].texture = ability.image;
+			if (ability != null)
+				abilityImages [i].texture = ability.image;
 			cooldownTexts [i].enabled = false;
 			cooldownImages [i].enabled = false;
 		}
