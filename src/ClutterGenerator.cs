@@ -276,8 +276,8 @@ public class ClutterGenerator : MonoBehaviour {
 							}
 
 							// Consider next cell over.
-							checkx += neighbourOffsets[neighbourDirection,0];
-							checkz += neighbourOffsets[neighbourDirection,1];
+							checkx += neighbourOffsets[gapDirection,0];
+							checkz += neighbourOffsets[gapDirection,1];
 						}
 					}
 
