@@ -41,9 +41,8 @@ public class MovementEffect : EffectBase
     {
         base.Unbind();
 
-        // This destroys the ParticleSystem components, not their GameObjects.
-        Destroy(sprintParticles);
-        Destroy(walkParticles);
+        Destroy(sprintParticles.gameObject);
+        Destroy(walkParticles.gameObject);
     }
 
     public override void Activate(bool activate, params System.Object[] args)
