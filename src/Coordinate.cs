@@ -48,8 +48,7 @@ public class Coordinate
 	{
 		// This is x shifted up 16 bits plus z. Coordinates that fall outside 16 bits can collide,
 		// but equal coordinates always hash alike.
-		int shiftedZ = (x << 16) + z;
-		return shiftedZ;
+		return (x << 16) + z;
 	}
 
 	public override string ToString()

@@ -355,16 +355,16 @@ public class Map : SingletonBehavior<Map>, MetricSource {
 		int z = Random.Range(1, r.Height - 1);
 		r.CarveArray(mapWalls, mapOffset, x-1, z-1, 3, 3);
 		r.AddCarve(new Coordinate(x, z));
-		int worldx = r.Origin.x + mapOffset.x + x;
-		int worldz = r.Origin.z + mapOffset.z + z;
-		Coordinate worldc = new Coordinate(worldx, worldz);
+		int mapX = r.Origin.x + mapOffset.x + x;
+		int mapZ = r.Origin.z + mapOffset.z + z;
+		Coordinate spawnCell = new Coordinate(mapX, mapZ);
 		if (player) {
-			playerSpawn = worldc;
+			playerSpawn = spawnCell;
 		} else {
-			enemySpawn = worldc;
+			enemySpawn = spawnCell;
 		}
 		// MapToWorld assumes two world units per cell, independent of cellSize.
-		return MapUtils.MapToWorld(worldx, worldz);
+		return MapUtils.MapToWorld(mapX, mapZ);
 	}
 
 	private void ApplyMap() {
@@ -394,10 +394,10 @@ public class Map : SingletonBehavior<Map>, MetricSource {
 	}
 
 	private void ApplyObjectives() {
-		int[] tocounts = SingletonBehavior<GameController>.Instance.ObjectiveCounts();
+		int[] objectiveCounts = SingletonBehavior<GameController>.Instance.ObjectiveCounts();
 		GameObject[] prefabs = SingletonBehavior<GameController>.Instance.ObjectivePrefabs();
 		List<TopologyRoom> rooms = mapTopology.Rooms;
-		for (int i = 0; i < tocounts.Length; i++) {
+		for (int i = 0; i < objectiveCounts.Length; i++) {
 			int current = 0;
 			GameObject objectivePrefab = prefabs[i];
 			ObjectiveProperties properties = objectivePrefab.GetComponent<ObjectiveProperties>();
@@ -407,16 +407,16 @@ public class Map : SingletonBehavior<Map>, MetricSource {
 			}
 			// Starts holding every room index; with preferRoomSpread each objective takes a room
 			// not yet used until all rooms are used, then falls back to any room.
-			HashSet<int> previouslyChosen = new HashSet<int>();
+			HashSet<int> unusedRooms = new HashSet<int>();
 			for (int j = 0; j < rooms.Count; j++) {
-				previouslyChosen.Add(j);
+				unusedRooms.Add(j);
 			}
-			while (current < tocounts[i]) {
+			while (current < objectiveCounts[i]) {
 				int rIndex = 0;
-				if (properties.preferRoomSpread && previouslyChosen.Count > 0) {
+				if (properties.preferRoomSpread && unusedRooms.Count > 0) {
 					do {
 						rIndex = Random.Range(0, rooms.Count);
-					} while (!previouslyChosen.Remove(rIndex));
+					} while (!unusedRooms.Remove(rIndex));
 				} else {
 					rIndex = Random.Range(0, rooms.Count);
 				}

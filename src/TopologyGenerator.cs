@@ -62,8 +62,8 @@ public class TopologyGenerator : MonoBehaviour {
                 }
                 probability *= 0.7f;
                 int length = UnityEngine.Random.Range(minHallLength, maxHallLength + 1);
-                int roomWidth = UnityEngine.Random.Range(minHallWidth, maxHallWidth + 1);
-                TopologyHall hall = room.GenerateHall(length, roomWidth);
+                int hallWidth = UnityEngine.Random.Range(minHallWidth, maxHallWidth + 1);
+                TopologyHall hall = room.GenerateHall(length, hallWidth);
                 if (hall != null) {
                     pendingHalls.Add(hall);
                     // Both hall corners go to both setters, since Min and Max only widen per axis.
