@@ -35,8 +35,7 @@ public abstract class BehaviorSet {
         // configure the behavior just once.
         if(behavior == null || behavior.GetType() != behaviorType) {
             // Every behavior type must have a constructor that takes an EnemyState.
-            EnemyBehavior newBehavior = (EnemyBehavior)System.Activator.CreateInstance(behaviorType, state);
-            behavior = newBehavior;
+            behavior = (EnemyBehavior)System.Activator.CreateInstance(behaviorType, state);
             state.eBase.OnBehaviorChanged();
             return true;
         }

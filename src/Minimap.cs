@@ -93,10 +93,10 @@ public class Minimap : MonoBehaviour
             // SetPixel changes stay on the CPU copy until Apply uploads them.
             mainTexture.Apply();
 
-            aspectRatio = (float)map.Width / (float)map.Height;
+            aspectRatio = (float)map.Width / map.Height;
             // This is the fraction of map width shown. mapSize 200, cellSize 10 and width 80 give
             // 20 cells, so 0.25. The integer division truncates, so 205 / 10 also gives 20 cells.
-            horizWindow = (float)(mapSize / cellSize) / (float)(map.Width);
+            horizWindow = (mapSize / cellSize) / (float)map.Width;
             // Multiplying by width/height gives the same cell count vertically. With width 80,
             // height 40 and horizWindow 0.25, this gives 0.5, which is 20 of 40 cells.
             vertWindow = horizWindow * aspectRatio;
@@ -194,11 +194,11 @@ public class Minimap : MonoBehaviour
             {
                 // The scale only ever shrinks from 1, never enlarges. Width 1000 against maxWidth
                 // 800 gives 0.8.
-                scaleFactor *= (float)maxWidth / (float)width;
+                scaleFactor *= (float)maxWidth / width;
             }
             if (height > maxHeight)
             {
-                scaleFactor = Mathf.Min(scaleFactor, (float)maxHeight / (float)height);
+                scaleFactor = Mathf.Min(scaleFactor, (float)maxHeight / height);
             }
             width = (int)(scaleFactor * width);
             height = (int)(scaleFactor * height);
@@ -622,5 +622,8 @@ public class Minimap : MonoBehaviour
     /// Blends over floorTint by alpha. At alpha 0.25, the result is the pixel times 0.25 plus 75%
     /// of floorTint, and the alpha channel is blended the same way.
     /// </summary>
-    private Color FloorBlend(Color color) => color * color.a + floorTint * (1f - color.a);
+    private Color FloorBlend(Color color)
+    {
+        return color * color.a + floorTint * (1f - color.a);
+    }
 }

@@ -180,7 +180,7 @@ public class TurretBase : UnitBase
         else if (state == State.Unseeking)
         {
             // A fixed 0.1 factor per frame, so the return speed depends on frame rate.
-            turretGun.transform.localRotation = Quaternion.Slerp(turretGun.transform.localRotation, baseRot, (float)0.1);
+            turretGun.transform.localRotation = Quaternion.Slerp(turretGun.transform.localRotation, baseRot, 0.1f);
             if (time <= 0) SetState(State.Deactivating);
         }
         else if (state == State.Deactivating)
