@@ -209,8 +209,7 @@ public class EnumVariantDict<TKey, TValue>
     // Get the length of the array of values that a specific enum key relates to. For a dict with "foo = [50, 60, 70]", this would be 3.
     public int BucketSize()
     {
-        // All slot arithmetic uses this literal 4 as the per-key length.
-        return 4;
+        return kSize;
     }
 
     // Get the length of the array linked with an enum key. For a dict with "foo = [50, 60, 70]"; "bar = [51, 61, 71]", this would be 2.

@@ -18,7 +18,7 @@ public class PlayerBase : UnitBase, MetricSource
     {
         // A stored value of 0 (the default) means cast on release; any other value means cast on
         // press.
-        quickCast = Convert.ToBoolean(PlayerPrefs.GetInt("Quick Cast"));
+        quickCast = Convert.ToBoolean(PlayerPrefs.GetInt(Settings.quickCastSetting));
         SingletonBehavior<MainUI>.Instance.InitHealth(health.maxHealth, health.maxShield);
         // Health is tracked as health plus shield, so the range runs from 0 to maxHealth +
         // maxShield.

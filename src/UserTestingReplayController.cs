@@ -22,7 +22,7 @@ public class UserTestingReplayController : MenuController
         // Everything past the games played with the first learner counts as games with the second
         // one.
         int secondGames = BehaviorAttributes.gameNumber - BehaviorAttributes.firstGamesPlayed;
-        if (BehaviorAttributes.firstBehavior == "StationaryLearner")
+        if (BehaviorAttributes.firstBehavior == LearnerType.StationaryLearner)
         {
             // Each form is chosen by which learner came first, and both game counts are passed in
             // the query string.
