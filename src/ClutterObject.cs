@@ -31,7 +31,7 @@ public class ClutterObject : MapObject {
 	
 	// Whether the bucket or chest should be shown on the minimap.
 	private bool showOnMap = false;
-	// Whether the clutter in this ClutterObject blocks player movement.
+	// Whether the player can move through the clutter in this ClutterObject.
 	private bool traversable = false;
 	// The clutter image drawn on the minimap if showOnMap is true.
 	private Texture2D minimapImage;

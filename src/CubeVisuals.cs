@@ -4,8 +4,7 @@ public class CubeVisuals : MonoBehaviour
 {
 	#region Constants
 	/// <summary>
-	/// Equals lineCount cubed would be 1331 for an 11 by 11 by 11 grid, so this value does not
-	/// match the grid built below.
+	/// Unused: the grid built below has lineCount cubed (1331) cubes, not this many.
 	/// </summary>
 	const int cubeCount = 1000;
 	const int lineCount = 11;

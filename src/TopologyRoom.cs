@@ -4,7 +4,7 @@ using UnityEngine;
 public class TopologyRoom : TopologyElement
 {
 	/// <summary>
-	/// Despite the comment, PathArray and GenerateHall add carved path cells and hall mouths here.
+	/// PathArray and GenerateHall add carved path cells and hall mouths here.
 	/// </summary>
 	List<Coordinate> openSet;		// List of coordinates to discount from further path iteration
 	List<Coordinate> closedSet;		// List of coordinates signifying occupied space

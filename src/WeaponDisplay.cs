@@ -16,7 +16,7 @@ public class WeaponDisplay : MonoBehaviour
     // weaponAmmos needs at least as many entries as weaponImages.
     if (weapons.Length > weaponImages.Length)
     {
-      Debug.LogWarning("Invalid weapon vector in SetWeapons");
+      Debug.LogWarning("Invalid weapon vector in InitWeapons");
       return;
     }
 
